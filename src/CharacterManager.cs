@@ -70,7 +70,7 @@ public static class CharacterManager
 
 		cis.stetFactorVit = (int)heroInfo.stetFactor.incVit;
 		cis.stetFactorStr = (int)heroInfo.stetFactor.incStr;
-		cis.stetFactorDex = (int)heroInfo.stetFactor.incVit;
+		cis.stetFactorDex = (int)heroInfo.stetFactor.incDex;
 		cis.stetFactorInt = (int)heroInfo.stetFactor.incInt;
 		// At level zero the stat totals keep their default values instead of being computed.
 		if (cis.level != 0)
@@ -158,7 +158,7 @@ public static class CharacterManager
 
 		cis.stetFactorVit = (int)monsterInfo.stetFactor.incVit;
 		cis.stetFactorStr = (int)monsterInfo.stetFactor.incStr;
-		cis.stetFactorDex = (int)monsterInfo.stetFactor.incVit;
+		cis.stetFactorDex = (int)monsterInfo.stetFactor.incDex;
 		cis.stetFactorInt = (int)monsterInfo.stetFactor.incInt;
 		if (cis.level != 0)
 		{

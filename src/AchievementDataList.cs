@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AchievementDataList : ScriptableObject
+{
+    public List<AchievementData> achievementDataList_;
+}

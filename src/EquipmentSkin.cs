@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EquipmentSkin : MonoBehaviour
+{
+    public EquipmentInfo equipmentInfo;
+}

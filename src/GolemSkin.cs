@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GolemSkin : MonoBehaviour
+{
+    public CharacterInfo golemInfo;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class HeroInfo : CharacterInfo
+{
+    public Hero.ClassType classType;
+}

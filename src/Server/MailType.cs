@@ -1,0 +1,4 @@
+namespace Server
+{
+    public enum MailType { HeartRequest, HeartSend }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Server.Response
+{
+    public class NoticeGet
+    {
+        public List<Notice> notices;
+    }
+}

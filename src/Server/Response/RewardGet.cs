@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Server.Response
+{
+    public class RewardGet
+    {
+        public List<Reward> rewards;
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for Unity's UI, EventSystems and TextMesh Pro components (UnityEngine.UI,
+// UnityEngine.EventSystems, UnityEngine.Events, TMPro): they hold sprite, text and enabled; nothing is
+// drawn, and a text's preferred height is its line count times a fixed line height.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UnityEngine.UI
+{
+    public class Image : MonoBehaviour
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+    }
+
+    public class Text : MonoBehaviour
+    {
+        public string text = string.Empty;
+        public float preferredHeight { get { return TMPro.TMP_Text.LineHeight(text); } }
+    }
+
+    public class LayoutElement : MonoBehaviour
+    {
+        public float minHeight;
+    }
+
+    public class Button : MonoBehaviour
+    {
+        public UnityEngine.Events.UnityEvent onClick = new UnityEngine.Events.UnityEvent();
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public class UnityEvent
+    {
+        List<Action> listeners_ = new List<Action>();
+
+        public void AddListener(Action call) { listeners_.Add(call); }
+        public void RemoveAllListeners() { listeners_.Clear(); }
+        public void Invoke() { Array.ForEach(listeners_.ToArray(), a => a()); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour { }
+
+    public class PointerEventData
+    {
+        public Vector2 delta;
+        public PointerEventData(EventSystem eventSystem) { }
+    }
+
+    public interface IDragHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+}
+
+namespace TMPro
+{
+    public class TMP_FontAsset : UnityEngine.Object, IPlaceholderArt
+    {
+        Material material_;
+
+        public Material material
+        {
+            get
+            {
+                if (material_ == null) material_ = new Material { name = name + " Material" };
+                return material_;
+            }
+        }
+    }
+
+    public class TMP_Text : MonoBehaviour
+    {
+        public string text = string.Empty;
+        public TMP_FontAsset font;
+        public Material fontSharedMaterial;
+
+        public float preferredHeight { get { return LineHeight(text); } }
+
+        internal static float LineHeight(string text)
+        {
+            return string.IsNullOrEmpty(text) ? 0f : text.Split('\n').Length * 20f;
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
