@@ -33,18 +33,9 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Serializer.Instantiate(original, null); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Serializer.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Serializer.Instantiate(original, parent); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = (T)Serializer.Instantiate(original, null);
-            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj != null) EngineHost.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -85,7 +76,6 @@ namespace UnityEngine
             transform = t;
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf_; } }
         public bool activeInHierarchy
         {
@@ -105,14 +95,11 @@ namespace UnityEngine
             if (!was && activeInHierarchy) EngineHost.AwakeTree(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            Component c = Attach(type);
+            Component c = Attach(typeof(T));
             if (activeInHierarchy) EngineHost.AwakeTree(this);
-            return c;
+            return (T)c;
         }
         internal Component Attach(Type type)
         {
@@ -172,19 +159,15 @@ namespace UnityEngine
 
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.SceneObjects(true).Where(g => g.tag == tag).ToArray(); }
-        public static GameObject Find(string name) { return EngineHost.SceneObjects(true).FirstOrDefault(g => g.name == name); }
     }
 
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
-        public bool CompareTag(string t) { return gameObject.tag == t; }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -196,7 +179,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -205,19 +187,13 @@ namespace UnityEngine
         internal bool started_;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartRoutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done_ = true; }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.routines.Where(r => r.stack.Contains(routine)).ToList().ForEach(r => r.handle.done_ = true); }
-        public void StopAllCoroutines() { EngineHost.routines.Where(r => r.owner == this).ToList().ForEach(r => r.handle.done_ = true); }
 
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.InvokeCall { owner = this, method = methodName, due = Time.time + time }); }
         public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return EngineHost.invokes.Any(i => i.owner == this && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parent_;
         internal List<Transform> children = new List<Transform>();
@@ -241,10 +217,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parent_; } set { SetParent(value); } }
-        public Transform root { get { return parent_ == null ? this : parent_.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -274,9 +246,6 @@ namespace UnityEngine
             set { localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
 
         public Transform Find(string path)
         {
@@ -293,12 +262,11 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta;
-        public Vector2 anchoredPosition;
 
         internal override void CopyPose(Transform other)
         {
             base.CopyPose(other);
-            if (other is RectTransform r) { sizeDelta = r.sizeDelta; anchoredPosition = r.anchoredPosition; }
+            if (other is RectTransform r) { sizeDelta = r.sizeDelta; }
         }
     }
 
@@ -315,12 +283,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { seconds_ = seconds; }
     }
 
-    public sealed class WaitUntil : YieldInstruction
-    {
-        internal Func<bool> predicate_;
-        public WaitUntil(Func<bool> predicate) { predicate_ = predicate; }
-    }
-
     /// <summary>
     /// Stand-in only: runs the frames of the one scene for the host program and the tests.
     /// </summary>
@@ -332,7 +294,6 @@ namespace UnityEngine
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public Coroutine handle = new Coroutine();
             public float waitUntil;
-            public Func<bool> condition;
             public Coroutine waitFor;
         }
 
@@ -373,7 +334,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             Time.time = 0f;
             Time.deltaTime = 0f;
-            Time.frameCount = 0;
             Random.InitState(0);
             PlayerPrefs.DeleteAll();
             Resources.ClearCache();
@@ -388,7 +348,6 @@ namespace UnityEngine
         {
             Time.deltaTime = dt;
             Time.time += dt;
-            Time.frameCount++;
 
             MonoBehaviour[] behaviours = SceneObjects(true).SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray();
             foreach (MonoBehaviour b in behaviours)
@@ -406,7 +365,6 @@ namespace UnityEngine
             {
                 if (r.handle.done_ || r.owner == null || !r.owner.gameObject.activeInHierarchy) { r.handle.done_ = true; continue; }
                 if (r.waitFor != null && !r.waitFor.done_) continue;
-                if (r.condition != null && !r.condition()) continue;
                 if (Time.time < r.waitUntil) continue;
                 Step(r);
             }
@@ -482,7 +440,6 @@ namespace UnityEngine
         static void Step(Routine r)
         {
             r.waitFor = null;
-            r.condition = null;
             while (true)
             {
                 IEnumerator e = r.stack.Peek();
@@ -506,7 +463,6 @@ namespace UnityEngine
                 object current = e.Current;
                 if (current is IEnumerator nested) { r.stack.Push(nested); continue; }
                 if (current is WaitForSeconds w) r.waitUntil = Time.time + w.seconds_;
-                else if (current is WaitUntil u) r.condition = u.predicate_;
                 else if (current is Coroutine c) r.waitFor = c;
                 return;
             }

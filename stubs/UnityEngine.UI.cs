@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI, EventSystems and TextMesh Pro components (UnityEngine.UI,
-// UnityEngine.EventSystems, UnityEngine.Events, TMPro): they hold sprite, text and enabled; nothing is
+// UnityEngine.EventSystems, TMPro): they hold sprite, text and enabled; nothing is
 // drawn, and a text's preferred height is its line count times a fixed line height.
 using System;
 using System.Collections.Generic;
@@ -22,23 +22,6 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         public float minHeight;
-    }
-
-    public class Button : MonoBehaviour
-    {
-        public UnityEngine.Events.UnityEvent onClick = new UnityEngine.Events.UnityEvent();
-    }
-}
-
-namespace UnityEngine.Events
-{
-    public class UnityEvent
-    {
-        List<Action> listeners_ = new List<Action>();
-
-        public void AddListener(Action call) { listeners_.Add(call); }
-        public void RemoveAllListeners() { listeners_.Clear(); }
-        public void Invoke() { Array.ForEach(listeners_.ToArray(), a => a()); }
     }
 }
 
