@@ -8,7 +8,7 @@ using UnityEngine;
 public class GameManager : Singleton<GameManager>
 {
     public enum EnumAchievementNewIconType { challenge, progress }
-    public enum EnumHeroNewIconType { hero, skill, weapon, armor }
+    public enum EnumHeroNewIconType { hero }
     public enum EnumNewIcon { newIconOff, newIconOn }
 
     private static readonly string KEY_LANGUAGE = "LANGUAGE";
