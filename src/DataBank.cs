@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's data: each hero's data (Data/HeroData) and the scores of the stages played so far
-/// (Data/StageData). Each is read again whenever Resources hands out a fresh copy of its file.
+/// (Data/StageData), kept with the loaded file they were read from; a file loaded anew is read again.
 /// </summary>
 public static class DataBank
 {
@@ -14,26 +14,22 @@ public static class DataBank
 
     public static List<int> stageDatas
     {
-        get
-        {
-            TextAsset source = Resources.Load<TextAsset>("Data/StageData");
-            if (source != stageSource_)
-            {
-                stageSource_ = source;
-                stageDatas_ = JsonManager.JsonDeserialize<List<int>>(source.text);
-            }
-            return stageDatas_;
-        }
+        get { return Read("Data/StageData", ref stageSource_, ref stageDatas_); }
     }
 
     public static HeroData GetHeroData(Hero.ClassType classType)
     {
-        TextAsset source = Resources.Load<TextAsset>("Data/HeroData");
-        if (source != heroSource_)
+        return Read("Data/HeroData", ref heroSource_, ref heroDatas_).Find(d => d.classType == classType);
+    }
+
+    private static List<T> Read<T>(string path, ref TextAsset source, ref List<T> datas)
+    {
+        TextAsset file = Resources.Load<TextAsset>(path);
+        if (file != source)
         {
-            heroSource_ = source;
-            heroDatas_ = JsonManager.JsonDeserialize<List<HeroData>>(source.text);
+            source = file;
+            datas = JsonManager.JsonDeserialize<List<T>>(file.text);
         }
-        return heroDatas_.Find(d => d.classType == classType);
+        return datas;
     }
 }

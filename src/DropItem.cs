@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// An item a monster dropped on a lane. It flies under gravity and comes to rest at its launch height. The player taps it to hand it to the lane's hero.
+/// An item a monster dropped on a lane. Launched, it flies under gravity and comes to rest when it
+/// falls back to where its stop was reserved. The player taps it to hand it to the lane's hero.
 /// </summary>
 public class DropItem : MonoBehaviour
 {
@@ -10,9 +11,8 @@ public class DropItem : MonoBehaviour
     private Item item_;
     private int lineIndex_;
     private Vector3 velocity_;
-    private float groundY_;
+    private float stopY_;
     private bool flying_;
-    private bool stopReserved_;
 
     public Item cItem { get { return item_; } }
 
@@ -25,13 +25,12 @@ public class DropItem : MonoBehaviour
     public void SetVelocity(Vector3 velocity)
     {
         velocity_ = velocity;
-        groundY_ = transform.position.y;
         flying_ = true;
     }
 
     public void ReserveStopCollision()
     {
-        stopReserved_ = true;
+        stopY_ = transform.position.y;
     }
 
     private void Update()
@@ -40,12 +39,10 @@ public class DropItem : MonoBehaviour
 
         velocity_.y -= GRAVITY * Time.deltaTime;
         Vector3 pos = transform.position + velocity_ * Time.deltaTime;
-        if (pos.y <= groundY_ && velocity_.y < 0f)
+        if (pos.y <= stopY_ && velocity_.y < 0f)
         {
-            pos.y = groundY_;
-            // It bounces back at half speed until the bounce is too small or a stop is reserved.
-            flying_ = !stopReserved_ && 2f < -velocity_.y;
-            velocity_ = new Vector3(velocity_.x, -velocity_.y * 0.5f, velocity_.z);
+            pos.y = stopY_;
+            flying_ = false;
         }
         transform.position = pos;
     }

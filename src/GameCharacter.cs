@@ -230,7 +230,6 @@ public abstract class GameCharacter : MonoBehaviour
                 hpGauge.Recover(effect.value);
             }
         }
-        PlayAnimation("Skill");
         RessetSkillSetting();
     }
 

@@ -17,29 +17,11 @@ public class NotificationManager : MonoBehaviour
 
     public static NotificationManager Instance { get; private set; }
 
-    [SerializeField]
-    private int heartReward_ = 1;
-
     public List<Reward> rewardList = new List<Reward>();
 
     private void Awake()
     {
         Instance = this;
-    }
-
-    // A notification that repeats before its reward is taken gives no second one.
-    public void AddRepeatReward(E_NOTI noti)
-    {
-        if (rewardList.Exists(r => r.ObjectId == noti.ToString()))
-        {
-            return;
-        }
-
-        Reward reward = new Reward();
-        reward.ObjectId = noti.ToString();
-        reward.type = "heart";
-        reward.money = heartReward_;
-        rewardList.Add(reward);
     }
 
     public void DeleteRepeatReward(Reward reward)

@@ -14,6 +14,11 @@ public class PopupAchievement : Popup
 
     public override bool Init(Metadata metadata)
     {
+        if (!base.Init(metadata))
+        {
+            return false;
+        }
+
         AchievementManger.Manager.CurrentPopup = this;
 
         foreach (EnumClass.AchievementType type in Enum.GetValues(typeof(EnumClass.AchievementType)))
@@ -39,7 +44,8 @@ public class PopupAchievement : Popup
 
     void OnDestroy()
     {
-        if (AchievementManger.Manager != null)
+        // Only an opened popup registered itself.
+        if (items_.Count > 0 && AchievementManger.Manager != null)
         {
             AchievementManger.Manager.CurrentPopup = null;
         }

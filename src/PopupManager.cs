@@ -30,10 +30,13 @@ public class PopupManager : Singleton<PopupManager>
             return null;
         }
 
-        GameObject go = Instantiate(prefab, GameObject.FindGameObjectWithTag("UI").transform);
-        Popup popup = go.GetComponent<Popup>();
+        Popup popup = Instantiate(prefab, transform).GetComponent<Popup>();
+        if (!popup.Init(metadata))
+        {
+            Destroy(popup.gameObject);
+            return null;
+        }
         popupStack_.Add(popup);
-        popup.Init(metadata);
         return popup;
     }
 
@@ -47,9 +50,10 @@ public class PopupManager : Singleton<PopupManager>
 
     public void CloseLastPopup()
     {
-        if (LastPopup != null)
+        Popup popup = LastPopup;
+        if (popup != null)
         {
-            Close(LastPopup);
+            Close(popup);
         }
     }
 
@@ -63,9 +67,7 @@ public class PopupManager : Singleton<PopupManager>
         OpenText("PopupCredit", Singleton<DataManager>.instance.GetVaule("staff_roll"), CloseLastPopup);
     }
 
-    /// <summary>
-    /// showEffect shows what the skill does, from its effect list, instead of its story.
-    /// </summary>
+    // showEffect shows the skill's effect list instead of its story.
     public void OpenItemInformation(System.Action action, SkillInfo skillInfo, bool showEffect)
     {
         Metadata metadata = new Metadata();

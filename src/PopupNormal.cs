@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PopupNormal : Popup
 {
-    protected System.Action action_;
+    private System.Action action_;
 
     public override bool Init(Metadata metadata)
     {

@@ -145,13 +145,7 @@ public class ServerManager : Singleton<ServerManager>
         Server.System.friends.update();
     }
 
-    public void GetStageInfo(int stage)
-    {
-        lock (iosScores_) iosScores_.Clear();
-        Process.getStageInfo(stage);
-    }
-
-    // On an iPhone each player's score comes here on its own, from a worker thread.
+    // On an iPhone each player's score comes here on its own, from a worker thread; the buffer empties once handed on.
     public void SetScoreDataiOS(Score score, int playerCount)
     {
         lock (iosScores_)
@@ -259,8 +253,8 @@ public class ServerManager : Singleton<ServerManager>
     // Both ad answers say whether one more ad may be watched today and what the server has counted.
     private void AdAnswer(Dictionary<string, object> answer)
     {
-        watchableAds_ = (bool)answer["watchable"] ? EnumClass.AdsWatchable.can : EnumClass.AdsWatchable.cannot;
         Server.System.inst.cashItems = ((List<object>)answer["cashItems"]).Select(item => new CashItem((IDictionary<string, object>)item)).ToList();
+        watchableAds_ = (bool)answer["watchable"] ? EnumClass.AdsWatchable.can : EnumClass.AdsWatchable.cannot;
     }
 
     // The event carries the call's value (an object id or an achievement name).

@@ -1,31 +1,6 @@
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Weapon : Item
+public class Weapon : Equipment
 {
-    public GameObject prefab;
-    private List<EquipEffect> equipEffectList_;
-    private Stet ownerStet_;
-
-    public Weapon(EquipmentInfo equipmentInfo)
+    public Weapon(EquipmentInfo equipmentInfo) : base(equipmentInfo, ItemType.Weapon)
     {
-        itemType = ItemType.Weapon;
-        usableClass = equipmentInfo.usableClass;
-        keyword = equipmentInfo.keyword;
-        profileSprite = equipmentInfo.profileSprite;
-        prefab = equipmentInfo.prefab;
-        equipEffectList_ = equipmentInfo.cEquipEffectList;
-    }
-
-    public void SetOwnerStet(Stet ownerStet)
-    {
-        ownerStet_ = ownerStet;
-        EquipEffect.Apply(equipEffectList_, ownerStet_, 1f);
-    }
-
-    public void RestoreOwnerStet()
-    {
-        EquipEffect.Apply(equipEffectList_, ownerStet_, -1f);
-        ownerStet_ = null;
     }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine.Advertisements
             return initialized_ && ready_.Count > 0;
         }
 
-        // A null placement shows the default placement, as the SDK does.
         public static void Show(string placementId, ShowOptions options)
         {
             ShowResult result = ShowResult.Failed;
@@ -116,8 +115,8 @@ public static class AdColony
 
 public class AdFinishedEventArgs : EventArgs
 {
-    public bool WasCallToActionClicked { get; set; }
-    public bool IsCompletedView { get; set; }
+    public bool WasCallToActionClicked { get; internal set; }
+    public bool IsCompletedView { get; internal set; }
 }
 
 public static class Vungle

@@ -3,33 +3,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using Parse;
 using UnityEngine;
 using Row = System.Collections.Generic.Dictionary<string, object>;
 
 public static class GameServer
 {
-    // The oldest client version checkClient accepts; ads a player may watch a day; what one watched ad credits.
-    public static int minVersion, dailyAdLimit, adGem, adHeart;
+    // The oldest client version checkClient accepts; ads a player may watch a day.
+    public static int minVersion, dailyAdLimit;
 
-    static void Defaults() { minVersion = 1; dailyAdLimit = 5; adGem = 1; adHeart = 1; }
+    static void Defaults() { minVersion = 1; dailyAdLimit = 5; }
 
-    [ModuleInitializer]
-    internal static void Boot()
+    static GameServer() { Defaults(); EngineHost.onReset += Defaults; }
+
+    // The cloud functions by name, run by ParseCloud with the calling user's id.
+    internal static readonly Dictionary<string, CloudFunction> functions = new Dictionary<string, CloudFunction>
     {
-        Defaults();
-        EngineHost.onReset += Defaults;
-        var f = ParseServer.functions;
-        f["checkClient"] = (p, u) => Convert.ToInt32(p["version"]) >= minVersion ? Ok() : Ret("update");
-        f["login"] = Login;
-        f["completeAchieve"] = (p, u) => Achieve(u, p["name"].ToString(), 0, 1);
-        f["claimAchieve"] = (p, u) => Achieve(u, p["name"].ToString(), 1, 2);
-        f["checkAd"] = (p, u) => Ad(u, null);
-        f["playAd"] = (p, u) => Ad(u, p["benefit"].ToString());
-        f["claimMail"] = (p, u) => Claim(u, "Mail", p["id"].ToString());
-        f["claimReward"] = (p, u) => Claim(u, "Reward", p["id"].ToString());
-    }
+        ["checkClient"] = (p, u) => Convert.ToInt32(p["version"]) >= minVersion ? Ok() : Ret("update"),
+        ["login"] = Login,
+        ["completeAchieve"] = (p, u) => Achieve(u, p["name"].ToString(), 0, 1),
+        ["claimAchieve"] = (p, u) => Achieve(u, p["name"].ToString(), 1, 2),
+        ["checkAd"] = (p, u) => Ad(u, null),
+        ["playAd"] = (p, u) => Ad(u, p["benefit"].ToString()),
+        ["claimMail"] = (p, u) => Claim(u, "Mail", p["id"].ToString()),
+        ["claimReward"] = (p, u) => Claim(u, "Reward", p["id"].ToString())
+    };
 
     // A user's first login makes its player.
     static object Login(IDictionary<string, object> p, string u)
@@ -57,7 +55,7 @@ public static class GameServer
         return Ok();
     }
 
-    // Ads are counted per day; a watched one credits its benefit, and a gem ad counts the gem_ad cash item.
+    // Ads are counted per day; a watched one credits one gem or heart, and a gem ad counts the gem_ad cash item.
     static object Ad(string u, string benefit)
     {
         Row player = Get("Player", PlayerOf(u));
@@ -71,10 +69,10 @@ public static class GameServer
             if (count >= dailyAdLimit) return Ret("limit");
             if (benefit == "gem")
             {
-                Add(player, "gem", adGem);
+                Add(player, "gem", 1);
                 Add(cash, "gem_ad", 1);
             }
-            else if (benefit == "heart") Add(player, "heart", adHeart);
+            else if (benefit == "heart") Add(player, "heart", 1);
             else return Ret("noBenefit");
             player["adDay"] = today;
             player["adCount"] = ++count;
@@ -99,10 +97,12 @@ public static class GameServer
         return Ok();
     }
 
-    // For the host and tests: the current user's player, its int fields ("gem", "heart"), its achievements' status.
-    public static string PlayerId() => PlayerOf(ParseUser.CurrentUser?.ObjectId);
-    public static int PlayerValue(string key) => (int)(Value(Get("Player", PlayerId()), key) ?? 0);
-    public static int AchievementStatus(string name) => (int)(Value(Find("Achievement", PlayerId(), r => name.Equals(r["name"])), "status") ?? 0);
+    // For the host and tests (under the backend's lock): the current user's player, its int fields ("gem", "heart"), its
+    // achievements' status.
+    public static string PlayerId() => ParseServer.Locked(() => PlayerOf(ParseUser.CurrentUser?.ObjectId));
+    public static int PlayerValue(string key) => ParseServer.Locked(() => (int)(Value(Get("Player", PlayerId()), key) ?? 0));
+    public static int AchievementStatus(string name) =>
+        ParseServer.Locked(() => (int)(Value(Find("Achievement", PlayerId(), r => name.Equals(r["name"])), "status") ?? 0));
 
     // Seeding: mails and rewards go to the current user's player; notice texts by language code ("eng", ...).
     public static string AddPlayer(string facebookId, string name) => ParseServer.Insert("Player", new Row { { "linkId", "fb://" + facebookId },

@@ -12,23 +12,16 @@ namespace GooglePlayGames
         // Steps for incremental achievements, percent for the others.
         public static readonly Dictionary<string, double> progress = new Dictionary<string, double>();
 
-        private readonly PlayGamesLocalUser localUser_ = new PlayGamesLocalUser();
-
         static PlayGamesPlatform()
         {
             EngineHost.onReset += () => progress.Clear();
         }
 
-        public ILocalUser localUser
-        {
-            get { return localUser_; }
-        }
+        public ILocalUser localUser { get; } = new PlayGamesLocalUser();
 
-        public static PlayGamesPlatform Activate()
+        public static void Activate()
         {
-            PlayGamesPlatform platform = new PlayGamesPlatform();
-            Social.Active = platform;
-            return platform;
+            Social.Active = new PlayGamesPlatform();
         }
 
         public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)

@@ -1,5 +1,5 @@
 // Stands in for the Parse SDK for Unity with its backend in memory: rows per class, queries computed over them,
-// cloud functions from a table GameServer.cs fills. Tasks complete on the thread pool as the SDK's do.
+// cloud functions from GameServer.cs's table. Tasks complete on the thread pool as the SDK's do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,37 +12,39 @@ namespace Parse
 {
     public class ParseClassNameAttribute : Attribute
     {
-        public readonly string ClassName;
+        internal readonly string ClassName;
         public ParseClassNameAttribute(string className) => ClassName = className;
     }
 
     // A reference to another object as the backend stores it.
     public class ParsePointer
     {
-        public readonly string ClassName, ObjectId;
-        public ParsePointer(string className, string objectId) { ClassName = className; ObjectId = objectId; }
+        internal readonly string ClassName;
+        public readonly string ObjectId;
+        internal ParsePointer(string className, string objectId) { ClassName = className; ObjectId = objectId; }
     }
 
-    public delegate object CloudFunction(IDictionary<string, object> parameters, string userId);
+    internal delegate object CloudFunction(IDictionary<string, object> parameters, string userId);
 
     public class ParseObject
     {
         internal readonly Row data_ = new Row();
+        // The keys set since the last save or fetch: all a save of a stored object sends.
+        internal readonly HashSet<string> dirty_ = new HashSet<string>();
         internal bool fetched_ = true;
 
-        public ParseObject(string className) => ClassName = className;
+        internal ParseObject(string className) => ClassName = className;
         protected ParseObject() => ClassName = ParseServer.ClassNameOf(GetType());
 
-        public string ClassName { get; private set; }
+        internal string ClassName { get; }
         public string ObjectId { get; set; }
 
         public object this[string key]
         {
             get { lock (data_) return Available()[key]; }
-            set { lock (data_) data_[key] = value; }
+            set { lock (data_) { data_[key] = value; dirty_.Add(key); } }
         }
 
-        public bool ContainsKey(string key) { lock (data_) return Available().ContainsKey(key); }
         public T Get<T>(string key) => To<T>(this[key]);
 
         public bool TryGetValue<T>(string key, out T value)
@@ -57,7 +59,7 @@ namespace Parse
         public static ParseQuery<T> GetQuery<T>() where T : ParseObject => new ParseQuery<T>(ParseServer.ClassNameOf(typeof(T)));
 
         Row Available() => fetched_ ? data_ : throw new InvalidOperationException("The object has no data: fetch or include it.");
-        static T To<T>(object v) => v == null || v is T ? (T)v : (T)Convert.ChangeType(v, typeof(T));
+        static T To<T>(object v) => v == null ? default(T) : v is T t ? t : (T)Convert.ChangeType(v, typeof(T));
     }
 
     public static class ParseExtensions
@@ -76,7 +78,7 @@ namespace Parse
     public static class ParseCloud
     {
         public static Task<T> CallFunctionAsync<T>(string name, IDictionary<string, object> parameters) => ParseServer.Run(name, () =>
-            ParseServer.functions.TryGetValue(name, out var f) ? (T)f(parameters ?? new Row(), ParseServer.currentUser_?.ObjectId) : throw new Exception("No function " + name));
+            GameServer.functions.TryGetValue(name, out var f) ? (T)f(parameters ?? new Row(), ParseServer.currentUser_?.ObjectId) : throw new Exception("No function " + name));
     }
 
     public class ParseQuery<T> where T : ParseObject
@@ -125,48 +127,45 @@ namespace Parse
         static int lastId_;
         internal static ParseUser currentUser_;
 
-        public static readonly Dictionary<string, CloudFunction> functions = new Dictionary<string, CloudFunction>();
-
         // Operations that fail as if the network were down: "save", "fetch", "find", "signUp" or a cloud function's name.
-        public static readonly HashSet<string> failing = new HashSet<string>();
+        static readonly HashSet<string> failing_ = new HashSet<string>();
 
-        static ParseServer() => EngineHost.onReset += () => { lock (gate_) { tables_.Clear(); failing.Clear(); currentUser_ = null; } };
+        static ParseServer() => EngineHost.onReset += () => { lock (gate_) { tables_.Clear(); failing_.Clear(); currentUser_ = null; } };
+
+        public static void Fail(string operation, bool down = true) => Locked(() => down ? failing_.Add(operation) : failing_.Remove(operation));
+
+        // Runs work on the rows under the lock the backend's operations hold.
+        public static T Locked<T>(Func<T> work) { lock (gate_) return work(); }
 
         internal static Task<T> Run<T>(string operation, Func<T> work) => Task.Run(() =>
-        {
-            lock (gate_) return failing.Contains(operation) ? throw new Exception(operation + ": the network is down") : work();
-        });
+            Locked(() => failing_.Contains(operation) ? throw new Exception(operation + ": the network is down") : work()));
 
-        // The rows of a class: object id → fields (references held as ParsePointer).
-        public static Dictionary<string, Row> Table(string className)
-        {
-            lock (gate_)
-            {
-                if (!tables_.TryGetValue(className, out var table)) tables_[className] = table = new Dictionary<string, Row>();
-                return table;
-            }
-        }
+        // The rows of a class: object id → fields (references held as ParsePointer); use it within Locked.
+        public static Dictionary<string, Row> Table(string className) =>
+            tables_.TryGetValue(className, out var table) ? table : tables_[className] = new Dictionary<string, Row>();
 
         // Stores a new row with its createdAt and gives its object id.
-        public static string Insert(string className, Row row)
+        internal static string Insert(string className, Row row) => Locked(() =>
         {
-            lock (gate_)
-            {
-                string id = "o" + (++lastId_).ToString("x7");
-                row["createdAt"] = DateTime.UtcNow;
-                Table(className)[id] = row;
-                return id;
-            }
-        }
+            string id = "o" + (++lastId_).ToString("x7");
+            row["createdAt"] = DateTime.UtcNow;
+            Table(className)[id] = row;
+            return id;
+        });
 
-        // Objects it refers to that were never saved are saved first.
+        // A new object sends all its keys, a stored one only those set since; objects it refers to that were never
+        // saved are saved first.
         internal static T Save<T>(T obj) where T : ParseObject
         {
-            Row row;
-            lock (obj.data_) row = obj.data_.ToDictionary(kv => kv.Key, kv => kv.Value is ParseObject o ? new ParsePointer(o.ClassName, (o.ObjectId == null ? Save(o) : o).ObjectId) : kv.Value);
-            if (obj.ObjectId == null) obj["createdAt"] = Table(obj.ClassName)[obj.ObjectId = Insert(obj.ClassName, row)]["createdAt"];
-            else if (Table(obj.ClassName).TryGetValue(obj.ObjectId, out Row stored)) foreach (var kv in row) stored[kv.Key] = kv.Value;
-            else throw new Exception("Object not found.");
+            lock (obj.data_)
+            {
+                Row row = obj.data_.Where(kv => obj.ObjectId == null || obj.dirty_.Contains(kv.Key))
+                    .ToDictionary(kv => kv.Key, kv => kv.Value is ParseObject o ? new ParsePointer(o.ClassName, (o.ObjectId == null ? Save(o) : o).ObjectId) : kv.Value);
+                if (obj.ObjectId == null) obj.data_["createdAt"] = Table(obj.ClassName)[obj.ObjectId = Insert(obj.ClassName, row)]["createdAt"];
+                else if (Table(obj.ClassName).TryGetValue(obj.ObjectId, out Row stored)) foreach (var kv in row) stored[kv.Key] = kv.Value;
+                else throw new Exception("Object not found.");
+                obj.dirty_.Clear();
+            }
             return obj;
         }
 
@@ -187,6 +186,7 @@ namespace Parse
             lock (obj.data_)
             {
                 obj.data_.Clear();
+                obj.dirty_.Clear();
                 foreach (var kv in row) obj.data_[kv.Key] = kv.Value is ParsePointer p ? Load(p.ClassName, p.ObjectId, includes.Contains(kv.Key) ? new string[0] : null) : kv.Value;
                 obj.fetched_ = true;
             }

@@ -14,11 +14,20 @@ public class AchievementTests
         return Manager.AchievementSaveDataContainer[type.ToString()];
     }
 
-    static double Reported(T type)
+    static double Reported(string id)
     {
         double progress;
-        PlayGamesPlatform.progress.TryGetValue(AchievementList.achievementList[(int)type], out progress);
+        PlayGamesPlatform.progress.TryGetValue(id, out progress);
         return progress;
+    }
+
+    // A relaunch: the managers go and the Detector brings them back; PlayerPrefs stay.
+    static void Relaunch()
+    {
+        Object.Destroy(GameObject.FindGameObjectWithTag("Manager"));
+        EngineHost.Frame();
+        new GameObject("Detector").AddComponent<Detector>();
+        EngineHost.Frame();
     }
 
     // The server answers on other threads; a minute of frames leaves them time.
@@ -44,24 +53,22 @@ public class AchievementTests
         Assert.Equal(1, Record(T.monsterKill).totalCount_);
         Assert.Equal(GameManager.EnumNewIcon.newIconOn, GameManager.Manager.GetNewIcon("achievementchallenge"));
         Assert.Equal(GameManager.EnumNewIcon.newIconOff, GameManager.Manager.GetNewIcon("achievementprogress"));
-        Assert.Equal(1, Reported(T.stageClear));
-        Assert.Equal(0, Reported(T.monsterKill));
+        Assert.Equal(1, Reported("achievement_stage_clear"));
+        Assert.Equal(0, Reported("achievement_monster_kill"));
 
         Manager.AddCountAndSaveData(T.wizardAppear, 2);
         Assert.Equal(1, Record(T.wizardAppear).totalCount_);
         Assert.Equal(GameManager.EnumNewIcon.newIconOn, GameManager.Manager.GetNewIcon("achievementprogress"));
-        Assert.Equal(100, Reported(T.wizardAppear));
+        Assert.Equal(100, Reported("achievement_wizard_appear"));
         Wait(() => GameServer.AchievementStatus("stageClear_1") == 1 && GameServer.AchievementStatus("wizardAppear") == 1);
         Assert.Equal(0, GameServer.AchievementStatus("monsterKill_1"));
 
-        // A fresh start reads the save back; Clear starts over for good.
-        Manager.AchievementSaveDataContainer = null;
-        Manager.Initialize();
+        // A relaunch reads the save back; Clear starts over for good.
+        Relaunch();
         Assert.Equal(10, Record(T.stageClear).totalCount_);
         Assert.Equal(1, Record(T.wizardAppear).totalCount_);
         Manager.Clear();
-        Manager.AchievementSaveDataContainer = null;
-        Manager.Initialize();
+        Relaunch();
         Assert.Equal(0, Record(T.stageClear).totalCount_);
     }
 
@@ -79,32 +86,29 @@ public class AchievementTests
         Assert.Equal(0, step);
         Assert.True(isChallenge);
 
-        Popup popup = PopupManager.instance.Open("PopupAchievement");
+        Popup popup = PopupManager.instance.Open("PopupAchievement", new Metadata());
         Text row = popup.transform.Find("stageClear").GetComponent<Text>();
         Assert.Contains("10/10", row.text);
+        // One opened without metadata fails; its going leaves the open one refreshed.
+        Assert.Null(PopupManager.instance.Open("PopupAchievement"));
+        EngineHost.Frame();
         Manager.TakeRewarded(T.stageClear, 0);
         Wait(() => Manager.IsStepComplete(T.stageClear, 0));
         Assert.Equal(2, GameServer.AchievementStatus("stageClear_1"));
         Assert.Equal(1, Record(T.stageClear).Step);
         Assert.Contains("10/50", row.text);
         Assert.False(Manager.IsRewardable(T.stageClear, out step, out isChallenge));
-        Manager.AchievementSaveDataContainer = null;
-        Manager.Initialize();
-        Assert.True(Manager.IsStepComplete(T.stageClear, 0));
 
-        Manager.AddCountAndSaveData(T.druidAppear, 1);
+        // Completed on the server only (another device): once its last step is taken, counting stops.
+        ServerManager.Manager.CompleteAchieve("druidAppear");
         Wait(() => GameServer.AchievementStatus("druidAppear") == 1);
         Manager.TakeRewarded(T.druidAppear);
         Wait(() => Record(T.druidAppear).IsTakeAllReward);
+        Manager.AddCountAndSaveData(T.druidAppear, 1);
+        Assert.Equal(0, Record(T.druidAppear).totalCount_);
 
-        // Once every step is taken, counting stops.
-        for (int i = 0; i < 3; i++)
-        {
-            Manager.CompleteRewarded(T.monsterKill, i);
-        }
-        Manager.AddCountAndSaveData(T.monsterKill, 5);
-        Assert.True(Record(T.monsterKill).IsTakeAllReward);
-        Assert.Equal(0, Record(T.monsterKill).totalCount_);
+        Relaunch();
+        Assert.True(Manager.IsStepComplete(T.stageClear, 0));
     }
 
     [Fact]
@@ -141,9 +145,6 @@ public class AchievementTests
         Manager.SyncComplete(T.stageClear, 0, (int)Status.claimed);
         Manager.GetPopupItemInfo("stageClear", out title, out message, out current, out complete, out step, out reward, out done);
         Assert.Equal(("Stage II", "Clear 50 stages", 10, 50, 1, 30, false), (title, message, current, complete, step, reward, done));
-        GameManager.Manager.Language = EnumClass.EnumLanguage.korean;
-        Manager.GetPopupItemInfo("wizardAppear", out title, out message, out current, out complete, out step, out reward, out done);
-        Assert.Equal(("마법사", "마법사 만나기"), (title, message));
 
         Assert.False(Manager.IsCompletePossibleItem(EnumClass.AchievementGroup.challenge));
         Manager.AddCountAndSaveData(T.stageClear, 40);

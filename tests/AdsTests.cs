@@ -34,11 +34,13 @@ public class AdsTests
 
     static void ShowAds(Popup popup) => popup.SendMessage("ShowAds");
 
+    // The message on top says the key's text; its button closes it.
     static void AssertMessage(string key)
     {
-        Popup last = PopupManager.instance.LastPopup;
-        Assert.IsType<PopupMessage>(last);
+        PopupMessage last = Assert.IsType<PopupMessage>(PopupManager.instance.LastPopup);
         Assert.Equal(DataManager.instance.GetVaule(key), last.GetComponentInChildren<TextMeshProUGUI>().text);
+        last.TouchButton();
+        Assert.NotSame(last, PopupManager.instance.LastPopup);
     }
 
     [Fact]
@@ -72,12 +74,14 @@ public class AdsTests
         AdColony.MakeReady(true);
         Watch(4);
         Assert.Equal(8, Shows);
-        EngineHost.Run(0.5f);
-        Assert.Equal(4, GameServer.PlayerValue("gem"));
+
+        // The benefit was reset after the ad: a late callback credits nothing.
+        AdColony.OnVideoFinished(true);
+        Assert.False(EngineHost.RunUntil(() => GameServer.PlayerValue("gem") > 4, 1f));
     }
 
     [Fact]
-    public void NoReadyAdShowsNothingAndPausingTheAppPausesVungle()
+    public void NoReadyAdShowsNothingPausingTheAppPausesVungleAndTheServerWaitRunsOut()
     {
         LoggedIn();
         AdManager.instance.ShowAd(EnumClass.BenefitAdsType.gem);
@@ -90,61 +94,62 @@ public class AdsTests
         Assert.True(Vungle.paused);
         EngineHost.Pause(false);
         Assert.False(Vungle.paused);
-    }
 
-    [Fact]
-    public void AdPopupsAskTheServerFirstThenShowTheAdAndClose()
-    {
-        LoggedIn();
-        Popup popup = Open("PopupADS", "gemCount", 3);
-        Assert.Equal("3", popup.GetComponentInChildren<TextMeshProUGUI>().text);
-
-        // Unknown: wait on the server's check, then show the ad and close.
-        Advertisement.MakeReady();
-        ShowAds(popup);
+        // A server wait that runs out ends with the offline alert.
+        ServerManager.instance.StartWaitingServer(15f);
+        EngineHost.Run(14.9f);
         Assert.True(ServerManager.instance.cWaitingServer);
-        Until(() => popup == null && GameServer.PlayerValue("gem") == 1, 14f);
+        EngineHost.Run(0.2f);
         Assert.False(ServerManager.instance.cWaitingServer);
-        Until(() => Server.System.inst.cashItems.Exists(c => c.dataId == "gem_ad" && c.count == 1));
-
-        // Can: the benefit popup shows its own benefit's ad at once.
-        Assert.Equal(EnumClass.AdsWatchable.can, ServerManager.instance.cWatchableAds);
-        popup = Open("PopupBenefitADS", "benefitType", "heart");
-        AdColony.MakeReady();
-        ShowAds(popup);
-        Assert.Null(PopupManager.instance.LastPopup);
-        Assert.Equal(1, AdColony.showCount);
-        Until(() => GameServer.PlayerValue("heart") == 1);
-        Assert.Equal(1, GameServer.PlayerValue("gem"));
+        AssertMessage("alert_offline");
     }
 
     [Fact]
-    public void AdPopupsRefuseOfflineBeforeLoginWhenNotAllowedAndOnAFailedCheck()
+    public void AdPopupsRefuseOfflineWaitOnTheServerWhenUnknownAndShowTheAdOnlyWhileAllowed()
     {
-        World.Start();
-        ShowAds(Open("PopupBenefitADS", "benefitType", "gem"));
-        AssertMessage("alert_offline");
-        Until(() => ServerManager.instance.Initialized());
-        Application.internetReachability = NetworkReachability.NotReachable;
-        ShowAds(Open("PopupADS", "gemCount", 1));
-        AssertMessage("alert_offline");
-        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // PopupBenefitADS asks for its own benefit, PopupADS for gems.
+        foreach (var (name, key, value, benefit) in new[] { ("PopupADS", "gemCount", (object)3, "gem"), ("PopupBenefitADS", "benefitType", "heart", "heart") })
+        {
+            World.Start();
+            Popup popup = Open(name, key, value);
+            if (benefit == "gem") Assert.Equal("3", popup.GetComponentInChildren<TextMeshProUGUI>().text);
+            ShowAds(popup);
+            AssertMessage("alert_offline");
+            Until(() => ServerManager.instance.Initialized());
+            Application.internetReachability = NetworkReachability.NotReachable;
+            ShowAds(popup);
+            AssertMessage("alert_offline");
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        ParseServer.failing.Add("checkAd");
-        Popup popup = Open("PopupADS", "gemCount", 1);
-        ShowAds(popup);
-        Until(() => !ServerManager.instance.cWaitingServer, 14f);
-        AssertMessage("ads_failed");
-        Assert.True(popup != null);
+            // Unknown: the UI waits on the server's check; a failed check ends the wait with ads_failed.
+            GameServer.dailyAdLimit = 2;
+            ParseServer.Fail("checkAd");
+            ShowAds(popup);
+            Assert.True(ServerManager.instance.cWaitingServer);
+            Until(() => !ServerManager.instance.cWaitingServer, 14f);
+            AssertMessage("ads_failed");
 
-        // The server allows no more ads today.
-        ParseServer.failing.Clear();
-        GameServer.dailyAdLimit = 0;
-        ShowAds(popup);
-        Until(() => ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.cannot);
-        popup = Open("PopupBenefitADS", "benefitType", "heart");
-        ShowAds(popup);
-        AssertMessage("ads_failed");
-        Assert.Equal(0, Shows);
+            // A check that answers shows the ad and closes the popup.
+            ParseServer.Fail("checkAd", false);
+            Advertisement.MakeReady();
+            ShowAds(popup);
+            Until(() => popup == null && GameServer.PlayerValue(benefit) == 1, 14f);
+            Assert.False(ServerManager.instance.cWaitingServer);
+
+            // Can: the ad shows at once; it is the last of the day, so the server says cannot.
+            Assert.Equal(EnumClass.AdsWatchable.can, ServerManager.instance.cWatchableAds);
+            popup = Open(name, key, value);
+            AdColony.MakeReady();
+            ShowAds(popup);
+            Assert.Null(PopupManager.instance.LastPopup);
+            Assert.Equal(2, Shows);
+            Until(() => ServerManager.instance.cWatchableAds == EnumClass.AdsWatchable.cannot);
+            Assert.Equal(2, GameServer.PlayerValue(benefit));
+            Assert.Equal(benefit == "gem" ? 2 : 0, Server.System.inst.cashItems.Find(c => c.dataId == "gem_ad")?.count ?? 0);
+
+            ShowAds(Open(name, key, value));
+            AssertMessage("ads_failed");
+            Assert.Equal(2, Shows);
+        }
     }
 }

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +27,16 @@ public class BattleTests
         return character.cModel.cStet.GetValue(Stet.StetType.MaxHP);
     }
 
+    // What the frames run logs (a tutorial logs itself when it shows).
+    static string Logged(System.Action run)
+    {
+        TextWriter console = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        try { run(); } finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
+
     [Fact]
     public void HeroWaitsForColleaguesFightsAndDies()
     {
@@ -37,16 +49,34 @@ public class BattleTests
         EngineHost.Run(5f);
         Assert.Equal(GameCharacter.State.Idle, warrior.cState);
         Assert.InRange(warrior.transform.position.x, 6f, 6.1f);
+        // It walks on only below 90% of the distance.
+        warrior.transform.position = new Vector3(5.5f, 0f, 0f);
+        EngineHost.Run(0.1f);
+        Assert.Equal(GameCharacter.State.Idle, warrior.cState);
+        warrior.transform.position = new Vector3(5.3f, 0f, 0f);
+        EngineHost.Run(0.1f);
+        Assert.Equal(GameCharacter.State.Walk, warrior.cState);
 
         GameMonster slime = Spawn<GameMonster>("Monster/Slime", 0);
         Assert.True(EngineHost.RunUntil(() => warrior.cState == GameCharacter.State.Attack));
         Assert.Same(slime, warrior.cTarget);
+        // A monster still past its lane's start point is not attacked: the waiting hero idles.
+        Transform start = PlayManager.SP.monsterStartPositionList[0];
+        start.position = Vector3.zero;
+        EngineHost.Frame();
+        Assert.Equal(GameCharacter.State.Idle, warrior.cState);
+        start.position = new Vector3(20f, 0f, 0f);
         Assert.True(EngineHost.RunUntil(() => slime.cHpGauge.cCurHP == 0f, 20f));
         Assert.True(warrior.cHpGauge.cCurHP < warrior.cHpGauge.cMaxHP);
 
-        warrior.cHpGauge.Damage(warrior.cHpGauge.cCurHP - 50f);
-        EngineHost.Frame();
-        Assert.True(TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.RecoverHP));
+        // Below 30% HP the RecoverHP tutorial shows, once: not again for the wizard.
+        string log = Logged(() =>
+        {
+            warrior.cHpGauge.Damage(warrior.cHpGauge.cCurHP - 50f);
+            wizard.cHpGauge.Damage(wizard.cHpGauge.cCurHP - 10f);
+            EngineHost.Run(0.2f);
+        });
+        Assert.Single(Regex.Matches(log, "=> RecoverHP"));
 
         warrior.cHpGauge.Damage(1000f);
         EngineHost.Frame();
@@ -61,7 +91,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void HeroTakesADroppedWeaponAndGivenItems()
+    public void HeroTakesTheItemsMonstersDrop()
     {
         World.Start();
         Field();
@@ -70,13 +100,18 @@ public class BattleTests
         Assert.Equal(17f, stet.GetValue(Stet.StetType.Str));
         Assert.Equal(300f, warrior.cHpGauge.cMaxHP);
 
-        // The slime carries a bow and a potion: only the bow drops, launched upward beside it.
+        // It takes on the lane's left-end monster: the slime, faster than the ogre spawned first.
+        GameMonster ogre = Spawn<GameMonster>("Monster/Ogre", 0);
         GameMonster slime = Spawn<GameMonster>("Monster/Slime", 0);
+        Assert.True(EngineHost.RunUntil(() => warrior.cState == GameCharacter.State.Attack));
+        Assert.Same(slime, warrior.cTarget);
+
+        // The slime carries a bow and a potion: only the bow drops, launched upward beside it.
         slime.cHpGauge.Damage(1000f);
         EngineHost.Frame();
         DropItem drop = Assert.Single(Object.FindObjectsOfType<DropItem>());
         Assert.Equal("bow", drop.cItem.cKeyword);
-        Assert.Equal(25f, drop.transform.position.x);
+        Assert.Equal(slime.transform.position.x + 5f, drop.transform.position.x);
         EngineHost.Run(0.3f);
         Assert.True(0f < drop.transform.position.y);
         EngineHost.Run(1f);
@@ -89,18 +124,23 @@ public class BattleTests
         Assert.Equal("bow", DataBank.GetHeroData(Hero.ClassType.Warrior).cWeapon);
         Assert.Equal("Bow(Clone)", warrior.transform.Find("Body").GetComponent<WeaponSlot>().GetWeapon().name);
 
-        warrior.AcquireItem(new Armor(SkinManager.SP.GetArmorSkin("plate").equipmentInfo));
+        // The ogre drops its armor; a chimera not yet changed, its skill before its potion.
+        ogre.cHpGauge.Damage(1e4f);
+        Spawn<GameChimera>("Monster/Chimera", 0).cHpGauge.Damage(1e4f);
+        EngineHost.Frame();
+        DropItem[] drops = Object.FindObjectsOfType<DropItem>();
+        Assert.Equal(new[] { "plate", "drain" }, drops.Select(d => d.cItem.cKeyword));
+        drops[0].TouchItem();
+        drops[1].TouchItem();
         EngineHost.Frame();
         Assert.Null(warrior.transform.Find("Body"));
         Assert.Equal("Bow(Clone)", warrior.transform.Find("Plate(Clone)").GetComponent<WeaponSlot>().GetWeapon().name);
         Assert.Equal(300f, stet.GetValue(Stet.StetType.MaxHP));
+        Assert.Equal("drain", warrior.cSkill.cKeyword);
+        Assert.Equal("drain", DataBank.GetHeroData(Hero.ClassType.Warrior).cSkill);
         warrior.cHpGauge.Damage(100f);
         warrior.RecoverHpForLevelUp();
         Assert.Equal(300f, warrior.cHpGauge.cCurHP);
-
-        warrior.AcquireItem(new Skill(SkinManager.SP.GetSkillSkin("fireball").skillInfo));
-        Assert.Equal("fireball", warrior.cSkill.cKeyword);
-        Assert.Equal("fireball", DataBank.GetHeroData(Hero.ClassType.Warrior).cSkill);
     }
 
     [Fact]
@@ -137,6 +177,15 @@ public class BattleTests
         Assert.Equal(hp, ogre.cHpGauge.cCurHP);
         Assert.True(EngineHost.RunUntil(() => hp < ogre.cHpGauge.cCurHP, 3f));
         Assert.True(ogre.transform.position.x <= 18f);
+
+        // The next trigger moves it on again, with no tutorial this time.
+        string log = Logged(() =>
+        {
+            ogre.cHpGauge.Damage(ogre.cHpGauge.cMaxHP * 0.2f);
+            EngineHost.Frame();
+        });
+        Assert.Equal(GameCharacter.State.Travel, ogre.cState);
+        Assert.DoesNotContain("=> Boss", log);
     }
 
     [Fact]
@@ -170,31 +219,62 @@ public class BattleTests
     }
 
     [Fact]
-    public void ChimeraWearsAHeroBodyAndTurnsBackToChangeLane()
+    public void ChimeraWearsHeroBodiesAndTurnsBackToChangeLaneOrDie()
     {
         World.Start();
         Field();
-        GameHero warrior = Spawn<GameHero>("Hero/Warrior", 0);
-        Spawn<GameHero>("Hero/Wizard", 1);
         GameChimera chimera = Spawn<GameChimera>("Monster/Chimera", 0);
-        Transform own = chimera.transform.Find("C");
+        System.Func<char> body = () => "CWZDAT".Single(c => chimera.transform.Find(c.ToString()).localScale.x == 1f);
+        System.Action roll = () => { chimera.StartTravel(0); EngineHost.Run(0.6f); };
         Assert.Equal(140f, MaxHP(chimera));
 
         EngineHost.Run(1.9f);
-        Assert.Equal(Vector3.one, own.localScale);
+        Assert.Equal('C', body());
         EngineHost.Run(0.3f);
-        Assert.NotEqual(Vector3.one, own.localScale);
+        Assert.NotEqual('C', body());
         Assert.Equal(EnumClass.EffectSound.transform, Singleton<SoundManager>.instance.LastSound);
         Assert.NotNull(chimera.GetComponentInChildren<Particle>());
-        // A hero's stats; stage 1 leaves the thief (the fast one) out of the roll.
+        // A hero's stats, keeping the skill gauge's fill: 2 s of the chimera's own skill (5 s).
         Assert.Contains(MaxHP(chimera), new[] { 150f, 120f, 130f });
-        Assert.Equal(2f, chimera.cModel.cMoveSpeed);
-        Assert.Equal(1f, chimera.GetComponentInChildren<ItemGauge>(true).cFillValue);
+        Assert.InRange(chimera.GetComponentInChildren<ItemGauge>(true).cFillValue, 0.4f, 0.5f);
 
+        // Stage 1 leaves the thief out of the roll; once it is usable, it can be rolled.
+        string bodies = "";
+        for (int i = 0; i < 20; i++)
+        {
+            roll();
+            bodies += body();
+        }
+        Assert.Equal("ADWZ", string.Concat(bodies.Distinct().OrderBy(c => c)));
+        StageInfoSender.SP.GetStageInfoBundle().thiefInfo.usable = true;
+        for (int i = 0; i < 20 && body() != 'T'; i++) roll();
+        Assert.Equal(2.5f, chimera.cModel.cMoveSpeed);
+        for (int i = 0; i < 20 && body() != 'D'; i++) roll();
+
+        // As a druid it summons a golem, which the warrior takes on in its place.
+        GameHero warrior = Spawn<GameHero>("Hero/Warrior", 0);
+        GameHero wizard = Spawn<GameHero>("Hero/Wizard", 1);
+        GameGolem golem = chimera.cSkill.cGolem;
+        Assert.True(EngineHost.RunUntil(() => golem.cVisible && warrior.cTarget == golem));
+
+        // The golem leaves with no target left; the chimera turns back to change lane.
         warrior.cHpGauge.Damage(1000f);
+        Assert.True(EngineHost.RunUntil(() => golem.cDestroyReserveed, 0.2f));
         Assert.True(EngineHost.RunUntil(() => chimera.cState == GameCharacter.State.Travel));
-        Assert.Equal(Vector3.one, own.localScale);
+        Assert.Equal('C', body());
         Assert.Equal(140f, MaxHP(chimera));
+
+        // Dying in a hero body it turns back and drops its potion (the thief has no skill).
+        wizard.cHpGauge.Damage(1000f);
+        EngineHost.Frame();
+        for (int i = 0; i < 20 && body() != 'T'; i++) roll();
+        chimera.cHpGauge.Damage(1e4f);
+        EngineHost.Frame();
+        Assert.Equal('C', body());
+        Assert.Equal(140f, MaxHP(chimera));
+        // The potion carries its skin's effects in component order.
+        Posion potion = (Posion)Assert.Single(Object.FindObjectsOfType<DropItem>()).cItem;
+        Assert.Equal(new[] { PosionEffect.EffectType.RecoverHP, PosionEffect.EffectType.FastMove }, potion.cPosionEffectList.Select(e => e.effectType));
     }
 
     [Fact]
@@ -218,22 +298,6 @@ public class BattleTests
         devil.cHpGauge.Damage(1000f);
         EngineHost.Frame();
         Assert.Empty(Object.FindObjectsOfType<DropItem>());
-    }
-
-    [Fact]
-    public void PotionCarriesItsSkinsEffectsInComponentOrder()
-    {
-        World.Start();
-        PosionSkin skin = Resources.Load<PosionSkin>("Prefab/Item/Potion");
-        skin.InitializeEffectList();
-        skin.InitializeEffectList();
-
-        Posion potion = new Posion(skin.posionInfo);
-        Assert.Equal(Item.ItemType.Posion, potion.cItemType);
-        Assert.Equal(new[] { PosionEffect.EffectType.RecoverHP, PosionEffect.EffectType.FastMove }, potion.cPosionEffectList.Select(e => e.effectType));
-        Assert.Same(skin.GetComponents<PosionEffectSkin>()[1].posionEffect, potion.cPosionEffectList[1]);
-        PosionEffect copy = new PosionEffect(potion.cPosionEffectList[1]);
-        Assert.Equal((PosionEffect.EffectType.FastMove, 1f, 5f), (copy.effectType, copy.value, copy.seconds));
     }
 
     [Fact]

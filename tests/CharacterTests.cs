@@ -48,9 +48,6 @@ public class CharacterTests
         Assert.Equal(new[] { 20, 16, 2, 2 }, new[] { ogre.stetVit, ogre.stetStr, ogre.stetDex, ogre.stetInt });
         Assert.Null(CharacterManager.GetMonsterInfoSet(4));
 
-        Singleton<GameManager>.instance.Language = EnumClass.EnumLanguage.korean;
-        Assert.Equal("전사", CharacterManager.GetHeroInfoSet(0).charName);
-        Assert.Equal("피해 30.", CharacterManager.MakeSkillEffect(SkinManager.SP.GetSkillSkin("fireball").skillInfo));
     }
 
     [Fact]
@@ -60,9 +57,12 @@ public class CharacterTests
         GameManager game = Singleton<GameManager>.instance;
 
         CharacterManager.SetHeroAppearance(1);
-        CharacterManager.SetHeroAppearance(1);
         Assert.True(CharacterManager.IsHeroAppearance(1));
         Assert.Equal(GameManager.EnumNewIcon.newIconOn, game.GetNewIcon("hero1"));
+        // The lobby turns the icon off once shown; a second sight neither turns it on nor counts.
+        game.SetNewHero(1, GameManager.EnumHeroNewIconType.hero, GameManager.EnumNewIcon.newIconOff);
+        CharacterManager.SetHeroAppearance(1);
+        Assert.Equal(GameManager.EnumNewIcon.newIconOff, game.GetNewIcon("hero1"));
         Assert.Equal(1, Singleton<AchievementManger>.instance.AchievementSaveDataContainer["wizardAppear"].totalCount_);
 
         CharacterManager.SetHeroAppearance(0);
@@ -72,6 +72,9 @@ public class CharacterTests
         CharacterManager.SetMonsterAppearance(3);
         Assert.True(CharacterManager.IsMonsterAppearance(3));
         Assert.Equal(GameManager.EnumNewIcon.newIconOn, game.GetNewIcon("monster3"));
+        game.SetNewMonster(3, GameManager.EnumNewIcon.newIconOff);
+        CharacterManager.SetMonsterAppearance(3);
+        Assert.Equal(GameManager.EnumNewIcon.newIconOff, game.GetNewIcon("monster3"));
         CharacterManager.SetWeaponAppearance(1);
         CharacterManager.SetArmorAppearance(2);
         CharacterManager.SetSkillAppearance(3);

@@ -33,6 +33,9 @@ public class MailboxTests
     static bool Prompt(Component c) => At(c, "Hearts/Facebook").gameObject.activeSelf;
     static string Key(string key) => DataManager.instance.GetVaule(key);
 
+    // A reward a local notification handed out (its id names the notification).
+    static void NotificationReward(string id) => NotificationManager.Instance.rewardList.Add(new Server.Reward { ObjectId = id, ["type"] = "heart", ["money"] = 1 });
+
     [Fact]
     public void InitAsksForTheMailboxAndHeartsComeInRowsOfFive()
     {
@@ -60,11 +63,14 @@ public class MailboxTests
         Assert.False(Badge(popup, 1));
         Assert.False(GameManager.instance.IsNewHeartMail(15));
 
-        // Claiming a row claims each of its mails; the emptied row goes.
+        // Claiming a row claims each of its mails; the emptied row goes and the open popups are refreshed.
+        PopupManager.instance.OpenItemInformation(null, Resources.Load<SkillSkin>("Prefab/Skill/Fireball").skillInfo, false);
+        GameManager.instance.Language = EnumClass.EnumLanguage.korean;
         rows[2].TouchClaimButton();
         Until(() => Rows<MailHeartItem>(popup, "Hearts").Length == 3);
         Assert.Equal(13, GameManager.instance.CurrentHeartMailCount);
         Assert.False(GameManager.instance.IsNewHeartMail(13));
+        Assert.Equal(Key("name_fireball"), Tmp(PopupManager.instance.LastPopup, "Name"));
     }
 
     [Fact]
@@ -74,8 +80,7 @@ public class MailboxTests
         string[] types = { "daily", "return", "bug", "server", "pay", "event" };
         string[] keys = { "mail_msg_002", "mail_msg_003", "mail_msg_004", "mail_msg_005", "mail_msg_006", "mail_msg_001" };
         for (int i = 0; i < types.Length; ++i) GameServer.AddReward(types[i], 10 + i);
-        NotificationManager.Instance.AddRepeatReward(NotificationManager.E_NOTI._HEART_1320);
-        NotificationManager.Instance.AddRepeatReward(NotificationManager.E_NOTI._HEART_1320);
+        NotificationReward("_HEART_1320");
 
         PopupMailbox popup = Open();
         Until(() => Rows<MailRewardItem>(popup, "Rewards").Length == 7);
@@ -123,15 +128,20 @@ public class MailboxTests
     public void EachTabShowsItsAreaMarksItSeenAndSaysWhenItIsEmpty()
     {
         LoggedIn();
+        GameServer.AddMail("HeartSend", GameServer.AddPlayer("1", "Ann"));
         GameServer.AddReward("daily", 5);
         GameServer.AddNotice(new Row { { "eng", "News" } }, new Row { { "eng", "Hello" } });
+        NotificationReward("_HEART_0840");
         PopupMailbox popup = Open();
-        Until(() => Rows<MailRewardItem>(popup, "Rewards").Length == 1 && Badge(popup, 3));
-        Assert.True(Badge(popup, 2));
+        // The mailbox comes while the Rewards tab shows; the waiting notification reward keeps its badge on.
+        popup.TouchTabButton02();
+        Until(() => Rows<MailRewardItem>(popup, "Rewards").Length == 2 && Badge(popup, 1) && Badge(popup, 3));
+        EngineHost.Run(0.6f);
+        Assert.True(Badge(popup, 1) && Badge(popup, 2) && Badge(popup, 3));
 
         string[] areas = { "Hearts", "Rewards", "Notices" };
         System.Action[] touch = { popup.TouchTabButton01, popup.TouchTabButton02, popup.TouchTabButton03 };
-        for (int tab = 2; tab >= 1; --tab)
+        for (int tab = 2; tab >= 0; --tab)
         {
             touch[tab]();
             Assert.Equal(areas.Select((a, i) => i == tab), areas.Select(a => At(popup, a).gameObject.activeSelf));
@@ -142,14 +152,12 @@ public class MailboxTests
             Assert.Equal(EnumClass.EffectSound.ui_button, SoundManager.instance.LastSound);
             Assert.Equal(EnumClass.SoundChannel.System, SoundManager.instance.LastChannel);
         }
-        Assert.False(GameManager.instance.IsNewRewardMail(1));
+        Assert.False(GameManager.instance.IsNewHeartMail(1) || GameManager.instance.IsNewRewardMail(1));
         Assert.False(GameManager.instance.IsNewNoticeMail(GameManager.instance.CurrentNoticeCreationTime));
 
-        // The heart tab is empty, but the Facebook prompt fills it; its texts are reset while it shows.
-        touch[0]();
+        // The heart tab's texts are reset while it shows.
         touch[0]();
         Assert.Equal(FontManager.instance.GetTMPFontOfLanguage(GameManager.instance.Language), At(popup, "Hearts/Advice").GetComponent<TextMeshProUGUI>().font);
-        Assert.False(NoMail(popup));
     }
 
     [Fact]
@@ -157,6 +165,9 @@ public class MailboxTests
     {
         LoggedIn();
         PopupMailbox popup = Open();
+        // The prompt fills the empty heart tab: no no-mail text.
+        popup.TouchTabButton01();
+        Assert.False(NoMail(popup));
         Application.internetReachability = NetworkReachability.NotReachable;
         popup.TouchFacebookButton();
         Assert.Equal(Key("alert_offline"), PopupManager.instance.LastPopup.GetComponentInChildren<TextMeshProUGUI>().text);
@@ -175,7 +186,15 @@ public class MailboxTests
         Assert.Equal("fb://42", Server.System.inst.currentUser.player.linkId);
         EngineHost.Run(0.5f);
         Assert.False(Prompt(popup));
-        popup.TouchTabButton01();
-        Assert.True(NoMail(popup));
+
+        // Linked, the mailbox opens without the prompt, and each empty tab says it has no mail.
+        PopupManager.instance.CloseLastPopup();
+        popup = Open();
+        Assert.False(Prompt(popup));
+        foreach (System.Action touch in new System.Action[] { popup.TouchTabButton01, popup.TouchTabButton02, popup.TouchTabButton03 })
+        {
+            touch();
+            Assert.True(NoMail(popup));
+        }
     }
 }

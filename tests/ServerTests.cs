@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Facebook.Unity;
 using Parse;
 using Server.Response;
@@ -41,18 +40,20 @@ public class ServerTests
         return AddProbe();
     }
 
-    // ServerManager's Start message again, with the server set otherwise.
+    // A relaunch, with the server set otherwise: the managers start over; PlayerPrefs and the server's data stay.
     static void Restart(Probe p, string answer)
     {
         p.seen.Clear();
-        typeof(ServerManager).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Manager, null);
+        Object.Destroy(GameObject.FindGameObjectWithTag("Manager"));
+        EngineHost.Frame();
+        new GameObject("Detector").AddComponent<Detector>();
         Until(p, answer);
     }
 
     static StageInfo AskStage(Probe p, int stage)
     {
         p.stage = null;
-        Manager.GetStageInfo(stage);
+        Server.Process.getStageInfo(stage);
         Wait(() => p.stage != null);
         return p.stage;
     }
@@ -68,7 +69,7 @@ public class ServerTests
         Assert.DoesNotContain("onCheckVersion", p.seen);
 
         GameServer.minVersion = 1;
-        ParseServer.failing.Add("checkClient");
+        ParseServer.Fail("checkClient");
         Restart(p, "errorVersionCheck");
         Assert.DoesNotContain("onCheckVersion", p.seen);
     }
@@ -87,13 +88,13 @@ public class ServerTests
 
         foreach (string down in new[] { "login", "fetch" })
         {
-            ParseServer.failing.Add(down);
+            ParseServer.Fail(down);
             Restart(p, "errorLogin");
             Assert.DoesNotContain("onLoginComplete", p.seen);
-            ParseServer.failing.Clear();
+            ParseServer.Fail(down, false);
         }
 
-        ParseServer.Table("_User").Remove(user.ObjectId);
+        ParseServer.Locked(() => ParseServer.Table("_User").Remove(user.ObjectId));
         Restart(p, "errorLogin");
         Assert.DoesNotContain("onLoginComplete", p.seen);
     }
@@ -135,11 +136,15 @@ public class ServerTests
         GameServer.AddFriend(GameServer.PlayerId(), g1);
         FB.account = "me";
         FB.AddFriend("g1", "Game friend");
+        Manager.PlayAd(EnumClass.BenefitAdsType.gem);
+        Wait(() => GameServer.PlayerValue("gem") == 1);
         Manager.FacebookLogin();
         Until(p, "onFriendSyncComplete");
 
         Assert.Equal(new[] { "onFriendSyncBegin", "onFriendSyncNext" }, p.seen.Take(2));
         Assert.True(Manager.IsFacebookLoggedIn());
+        // The link saved only what it set: the gem the server credited since the login stays.
+        Assert.Equal(1, GameServer.PlayerValue("gem"));
         Assert.Equal("fb://g1", Assert.Single(Friends.list).friendee.linkId);
         Assert.True(Friends.isGameFriendId("g1"));
 
@@ -147,6 +152,10 @@ public class ServerTests
         Friends.update();
         Assert.Empty(Friends.list);
         Assert.False(Friends.isGameFriendId("g1"));
+
+        // Logged in to Facebook already, the next launch syncs the friends after its login.
+        Restart(p, "onFriendSyncComplete");
+        Assert.Equal("fb://g1", Assert.Single(Friends.list).friendee.linkId);
     }
 
     [Fact]
@@ -164,7 +173,7 @@ public class ServerTests
         Until(p, "onFriendSyncComplete");
 
         Assert.Equal(new[] { "fb://f1" }, Friends.list.Select(f => f.friendee.linkId));
-        Assert.Single(ParseServer.Table("Friend").Values, r => ((ParsePointer)r["friendee"]).ObjectId == f1);
+        ParseServer.Locked(() => Assert.Single(ParseServer.Table("Friend").Values, r => ((ParsePointer)r["friendee"]).ObjectId == f1));
         Assert.Equal(new[] { "i1", "i2" }, Manager.cFbFriends.Select(f => f.id));
     }
 }

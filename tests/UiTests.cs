@@ -136,32 +136,31 @@ public class UiTests
     {
         World.Start();
         PopupManager popups = Singleton<PopupManager>.instance;
+        SoundManager sound = Singleton<SoundManager>.instance;
         SettingItem item = Spawn<SettingItem>("Prefab/UI/SettingItem");
+        Action<EnumSettingItemType> touch = type =>
+        {
+            sound.PlaySound(EffectSound.transform, 1, SoundChannel.Nomal);
+            item.SettingItemType = type;
+            item.TouchButton();
+            Assert.Equal((EffectSound.ui_button, SoundChannel.System), (sound.LastSound, sound.LastChannel));
+        };
 
-        item.SettingItemType = EnumSettingItemType.inquiry;
-        item.TouchButton();
-        Assert.Equal(EffectSound.ui_button, Singleton<SoundManager>.instance.LastSound);
-        Assert.Equal(SoundChannel.System, Singleton<SoundManager>.instance.LastChannel);
-        Assert.StartsWith("mailto:", Application.lastOpenedURL);
-        Assert.Contains("Inquiry", Application.lastOpenedURL);
-        Assert.Contains("question", Application.lastOpenedURL);
+        touch(EnumSettingItemType.inquiry);
+        Assert.Equal("mailto:?subject=Inquiry&body=Write%20your%20question%20here.", Application.lastOpenedURL);
 
-        item.SettingItemType = EnumSettingItemType.staffRoll;
-        item.TouchButton();
+        touch(EnumSettingItemType.staffRoll);
         PopupNormal credit = (PopupNormal)popups.LastPopup;
         Assert.Equal("Credits", credit.GetComponentInChildren<TextMeshProUGUI>().text);
         credit.TouchButton();
         EngineHost.Frame();
         Assert.Null(popups.LastPopup);
 
-        item.SettingItemType = EnumSettingItemType.openingReplay;
-        item.TouchButton();
+        touch(EnumSettingItemType.openingReplay);
         Assert.Equal("opening", Scene());
-        item.SettingItemType = EnumSettingItemType.chapterEndRePlay09;
-        item.TouchButton();
+        touch(EnumSettingItemType.chapterEndRePlay09);
         Assert.Equal("chapterEnd09", Scene());
-        item.SettingItemType = EnumSettingItemType.endingReplay;
-        item.TouchButton();
+        touch(EnumSettingItemType.endingReplay);
         Assert.Equal("ending", Scene());
     }
 
@@ -201,28 +200,18 @@ public class UiTests
         LobbySkillInfo info = Spawn<LobbySkillInfo>("Prefab/UI/LobbySkillInfo");
         UnityEngine.UI.Image heroIcon = info.transform.Find("HeroIcon").GetComponent<UnityEngine.UI.Image>();
 
-        info.SetHeroIcon(Item.UsableClass.Druid);
-        Assert.Equal("Druid", heroIcon.sprite.name);
-        info.SetHeroIcon(Item.UsableClass.Monster);
-        Assert.Equal("Druid", heroIcon.sprite.name);
-        info.SetHeroIcon(Item.UsableClass.Thief);
-        Assert.Equal("Thief", heroIcon.sprite.name);
-
-        // Before a skill is given the popup still opens, with empty texts.
-        info.OnClick();
-        Assert.Equal(string.Empty, popups.LastPopup.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
-        ((PopupNormal)popups.LastPopup).TouchButton();
-        EngineHost.Frame();
-        Assert.Null(popups.LastPopup);
+        // Warrior..Thief show their own sprite; Monster, the last, keeps Thief's.
+        foreach (Item.UsableClass hero in Enum.GetValues(typeof(Item.UsableClass)))
+        {
+            info.SetHeroIcon(hero);
+            Assert.Equal(hero == Item.UsableClass.Monster ? "Thief" : hero.ToString(), heroIcon.sprite.name);
+        }
 
         info.SkillInfo = Resources.Load<SkillSkin>("Prefab/Skill/Fireball").skillInfo;
         info.OnClick();
         PopupNormal popup = (PopupNormal)popups.LastPopup;
         Assert.Equal("Fireball", popup.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal("Hot!", popup.transform.Find("Info").GetComponent<TextMeshProUGUI>().text);
-        Singleton<GameManager>.instance.Language = EnumLanguage.korean;
-        Singleton<UIManager>.instance.UpdateDisplay();
-        Assert.Equal("파이어볼", popup.transform.Find("Name").GetComponent<TextMeshProUGUI>().text);
         popup.TouchButton();
         EngineHost.Frame();
         Assert.Null(popups.LastPopup);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Server
@@ -11,7 +12,7 @@ namespace Server
         public CashItem(IDictionary<string, object> item)
         {
             dataId = item["dataId"].ToString();
-            count = (int)item["count"];
+            count = Convert.ToInt32(item["count"]);
         }
     }
 }

@@ -8,13 +8,11 @@ namespace Server
         public string type
         {
             get { return Get<string>("type"); }
-            set { this["type"] = value; }
         }
 
         public int money
         {
             get { return Get<int>("money"); }
-            set { this["money"] = value; }
         }
     }
 }
