@@ -191,6 +191,8 @@ public abstract class GameCharacter : MonoBehaviour
         golem.cStetScale = effect.rate;
         golem.cUsableTime = effect.seconds;
         golem.Initialize();
+        // Unseen until it is summoned, which fades it in.
+        golem.GetComponent<CharacterMaterial>().SetAlpha(0f);
         skill.cGolem = golem;
     }
 

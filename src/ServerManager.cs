@@ -20,6 +20,7 @@ public class ServerManager : Singleton<ServerManager>
     private EnumClass.AdsWatchable watchableAds_ = EnumClass.AdsWatchable.unknown;
     private List<FBFriend> fbFriends_ = new List<FBFriend>();
     private List<Score> iosScores_ = new List<Score>();
+    private int iosAnswers_;
     private float waitingEnd_ = -1f;
 
     public EnumClass.AdsWatchable cWatchableAds { get { return watchableAds_; } }
@@ -145,16 +146,19 @@ public class ServerManager : Singleton<ServerManager>
         Server.System.friends.update();
     }
 
-    // On an iPhone each player's score comes here on its own, from a worker thread; the buffer empties once handed on.
+    // On an iPhone each player's query answers here on its own, from a worker thread, with its score or null; once all
+    // have answered, the scores found are handed on and the next request starts empty.
     public void SetScoreDataiOS(Score score, int playerCount)
     {
         lock (iosScores_)
         {
-            iosScores_.Add(score);
-            if (iosScores_.Count == playerCount)
+            iosAnswers_++;
+            if (score != null) iosScores_.Add(score);
+            if (iosAnswers_ == playerCount)
             {
                 Server.System.inst.broadcast(Server.Event.onStageInfo, new StageInfo { scores = new List<Score>(iosScores_) });
                 iosScores_.Clear();
+                iosAnswers_ = 0;
             }
         }
     }
@@ -266,6 +270,8 @@ public class ServerManager : Singleton<ServerManager>
         {
             bool done = !t.IsFaulted && !t.IsCanceled && "ok".Equals(t.Result["ret"]);
             if (done && answer != null) answer(t.Result);
+            // A check that says no more ads may be watched today fails.
+            if (ok == Server.Event.onCheckAd) done = done && watchableAds_ == EnumClass.AdsWatchable.can;
             Server.System.inst.broadcast(done ? ok : error, value);
         });
     }
@@ -273,12 +279,14 @@ public class ServerManager : Singleton<ServerManager>
     public void StartWaitingServer(float seconds)
     {
         waitingEnd_ = Time.time + seconds;
+        UIManager.instance.ShowBlocker(true);
     }
 
     // A message is shown in a message popup whose button closes it and then runs ok.
     public void EndWaitingServer(string message = null, string title = null, Action ok = null, Action cancel = null)
     {
         waitingEnd_ = -1f;
+        UIManager.instance.ShowBlocker(false);
         if (!string.IsNullOrEmpty(message))
         {
             PopupManager.instance.OpenMessage(message, () =>

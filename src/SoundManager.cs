@@ -1,31 +1,34 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays effect sounds by channel and pauses the background music while an ad runs. There is no
-/// audio device: a sound played is logged and remembered.
+/// Plays the background music and each effect sound on its channel's source, and pauses the music
+/// while an ad runs.
 /// </summary>
 public class SoundManager : Singleton<SoundManager>
 {
-    private bool bgmPaused_;
+    static readonly string SOUND_PATH = "Sound/";
 
-    public bool IsBGMPaused { get { return bgmPaused_; } }
-    public EnumClass.EffectSound LastSound { get; private set; }
-    public EnumClass.SoundChannel LastChannel { get; private set; }
+    [SerializeField]
+    private AudioSource bgmSource_;
+    // One source a SoundChannel, in its order.
+    [SerializeField]
+    private AudioSource[] channelSources_;
 
     public void PauseBGM()
     {
-        bgmPaused_ = true;
+        bgmSource_.Pause();
     }
 
     public void ResumeBGM()
     {
-        bgmPaused_ = false;
+        bgmSource_.UnPause();
     }
 
     public void PlaySound(EnumClass.EffectSound sound, float volume, EnumClass.SoundChannel channel)
     {
-        LastSound = sound;
-        LastChannel = channel;
-        Debug.Log("SoundManager => " + sound + " on " + channel);
+        AudioSource source = channelSources_[(int)channel];
+        source.clip = Resources.Load<AudioClip>(SOUND_PATH + sound);
+        source.volume = volume;
+        source.Play();
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Which tutorials the player has seen, kept in PlayerPrefs.
+/// Shows the tutorials, and keeps which the player has seen in PlayerPrefs.
 /// </summary>
 public static class TutorialManager
 {
@@ -20,13 +20,20 @@ public static class TutorialManager
     }
 
     /// <summary>
-    /// Shows the tutorial's page (step) pointing at position and marks it seen; finishAction runs when
-    /// it closes. There is no tutorial art, so it is logged and closes at once.
+    /// Opens the tutorial's page (step) pointing at position and marks it seen; when it closes, the
+    /// tutorial's achievement is counted and finishAction runs.
     /// </summary>
     public static void ShowTutorial(TutorialKind kind, int step, Vector3 position, System.Action finishAction = null)
     {
-        Debug.Log(string.Format("TutorialManager => {0} page {1} at {2}", kind, step, position));
         SetTutorialPlayed(kind);
-        if (finishAction != null) finishAction();
+        Metadata metadata = new Metadata();
+        metadata.Add("step", step);
+        metadata.Add("position", position);
+        metadata.Add("action", (System.Action)delegate
+        {
+            AchievementManger.Manager.AddCountAndSaveData((EnumClass.AchievementType)System.Enum.Parse(typeof(EnumClass.AchievementType), "tutorial" + kind), 1);
+            if (finishAction != null) finishAction();
+        });
+        Singleton<PopupManager>.instance.Open("PopupTutorial", metadata);
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's value types, static services and asset types (UnityEngine): vectors, colours,
-// Mathf, Random, Time, Debug, PlayerPrefs (in memory), Application, Social, and the art and animation
-// components. There is no renderer: materials hold named colours, animators the state last played.
+// Mathf, Random, Time, Debug, PlayerPrefs (in memory), Application, Social, and the art, audio and
+// animation components. There is no renderer or audio device: materials hold named colours, animators
+// the state last played, audio sources what they were told to play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -211,6 +212,26 @@ namespace UnityEngine
 
     public class Sprite : Object, IPlaceholderArt { }
     public class AudioClip : Object, IPlaceholderArt { }
+
+    /// <summary>
+    /// There is no audio device: a source keeps its clip, volume and pause, and logs what it plays. As with
+    /// Unity's playOnAwake, a source given a clip plays it from the start.
+    /// </summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        bool paused_;
+
+        public bool isPlaying { get { return clip != null && !paused_; } }
+        public void Play()
+        {
+            paused_ = false;
+            Debug.Log("AudioSource " + name + " => " + clip.name + " at " + volume);
+        }
+        public void Pause() { paused_ = true; }
+        public void UnPause() { paused_ = false; }
+    }
 
     public class Material : Object, IPlaceholderArt
     {

@@ -17,11 +17,15 @@ public class AdsTests
 
     static int Shows => Advertisement.showCount + AdColony.showCount + Vungle.showCount;
 
+    static bool BgmPlaying => SoundManager.instance.transform.Find("BGM").GetComponent<AudioSource>().isPlaying;
+
+    static bool Blocked => UIManager.instance.transform.Find("Blocker").gameObject.activeSelf;
+
     // Shows an ad and waits until the server has counted `gems` gems in all.
     static void Watch(int gems)
     {
         AdManager.instance.ShowAd(EnumClass.BenefitAdsType.gem);
-        Assert.False(SoundManager.instance.IsBGMPaused);
+        Assert.True(BgmPlaying);
         Until(() => GameServer.PlayerValue("gem") == gems);
     }
 
@@ -48,7 +52,7 @@ public class AdsTests
     {
         LoggedIn();
         bool pausedDuringAd = false;
-        Vungle.onAdStartedEvent += () => pausedDuringAd = SoundManager.instance.IsBGMPaused;
+        Vungle.onAdStartedEvent += () => pausedDuringAd = !BgmPlaying;
 
         // Of the ready networks one is picked; ads not watched to the end credit nothing.
         Advertisement.MakeReady(ShowResult.Skipped);
@@ -62,7 +66,7 @@ public class AdsTests
             AdManager.instance.ShowAd(EnumClass.BenefitAdsType.gem);
         }
         Assert.Equal(4, Shows);
-        Assert.False(SoundManager.instance.IsBGMPaused);
+        Assert.True(BgmPlaying);
 
         Vungle.MakeReady(false, true);
         Watch(1);
@@ -88,19 +92,19 @@ public class AdsTests
         EngineHost.Run(1f);
         Assert.Equal(0, Shows);
         Assert.Equal(AdManager.EnumAdType.none, AdManager.instance.CurrentAdsType);
-        Assert.False(SoundManager.instance.IsBGMPaused);
+        Assert.True(BgmPlaying);
 
         EngineHost.Pause(true);
         Assert.True(Vungle.paused);
         EngineHost.Pause(false);
         Assert.False(Vungle.paused);
 
-        // A server wait that runs out ends with the offline alert.
+        // A server wait blocks the UI; one that runs out ends with the offline alert.
         ServerManager.instance.StartWaitingServer(15f);
         EngineHost.Run(14.9f);
-        Assert.True(ServerManager.instance.cWaitingServer);
+        Assert.True(ServerManager.instance.cWaitingServer && Blocked);
         EngineHost.Run(0.2f);
-        Assert.False(ServerManager.instance.cWaitingServer);
+        Assert.False(ServerManager.instance.cWaitingServer || Blocked);
         AssertMessage("alert_offline");
     }
 
@@ -151,5 +155,21 @@ public class AdsTests
             AssertMessage("ads_failed");
             Assert.Equal(2, Shows);
         }
+    }
+
+    [Fact]
+    public void AnAdCheckSayingNoMoreAdsTodayShowsNoAdAndKeepsThePopup()
+    {
+        LoggedIn();
+        GameServer.dailyAdLimit = 0;
+        Advertisement.MakeReady();
+        Popup popup = Open("PopupADS", "gemCount", 3);
+        ShowAds(popup);
+        Assert.True(Blocked);
+        Until(() => !ServerManager.instance.cWaitingServer, 14f);
+        Assert.False(Blocked);
+        AssertMessage("ads_failed");
+        Assert.Same(popup, PopupManager.instance.LastPopup);
+        Assert.Equal(0, Shows);
     }
 }

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -27,14 +25,9 @@ public class BattleTests
         return character.cModel.cStet.GetValue(Stet.StetType.MaxHP);
     }
 
-    // What the frames run logs (a tutorial logs itself when it shows).
-    static string Logged(System.Action run)
+    static PopupTutorial Tutorial()
     {
-        TextWriter console = System.Console.Out;
-        StringWriter log = new StringWriter();
-        System.Console.SetOut(log);
-        try { run(); } finally { System.Console.SetOut(console); }
-        return log.ToString();
+        return Assert.Single(UIManager.instance.GetComponentsInChildren<PopupTutorial>());
     }
 
     [Fact]
@@ -69,14 +62,15 @@ public class BattleTests
         Assert.True(EngineHost.RunUntil(() => slime.cHpGauge.cCurHP == 0f, 20f));
         Assert.True(warrior.cHpGauge.cCurHP < warrior.cHpGauge.cMaxHP);
 
-        // Below 30% HP the RecoverHP tutorial shows, once: not again for the wizard.
-        string log = Logged(() =>
-        {
-            warrior.cHpGauge.Damage(warrior.cHpGauge.cCurHP - 50f);
-            wizard.cHpGauge.Damage(wizard.cHpGauge.cCurHP - 10f);
-            EngineHost.Run(0.2f);
-        });
-        Assert.Single(Regex.Matches(log, "=> RecoverHP"));
+        // Below 30% HP the RecoverHP tutorial shows, once: not again for the wizard. Closing it counts its achievement.
+        warrior.cHpGauge.Damage(warrior.cHpGauge.cCurHP - 50f);
+        wizard.cHpGauge.Damage(wizard.cHpGauge.cCurHP - 10f);
+        EngineHost.Run(0.2f);
+        PopupTutorial tutorial = Tutorial();
+        Assert.Equal(0, tutorial.cStep);
+        Assert.Equal(warrior.cHpGauge.transform.position + new Vector3(0f, 0.5f, 0f), tutorial.GetComponentInChildren<UnityEngine.UI.Image>().transform.position);
+        tutorial.TouchButton();
+        Assert.Equal(1, AchievementManger.Manager.AchievementSaveDataContainer["tutorialRecoverHP"].totalCount_);
 
         warrior.cHpGauge.Damage(1000f);
         EngineHost.Frame();
@@ -167,6 +161,7 @@ public class BattleTests
         ogre.cHpGauge.Damage(ogre.cHpGauge.cMaxHP * 0.25f);
         EngineHost.Frame();
         Assert.True(TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.Boss));
+        Assert.Equal(1, Tutorial().cStep);
         Assert.Equal(GameCharacter.State.Travel, ogre.cState);
         Assert.True(EngineHost.RunUntil(() => ogre.cLineIndex == 0, 15f));
         EngineHost.Frame();
@@ -179,13 +174,10 @@ public class BattleTests
         Assert.True(ogre.transform.position.x <= 18f);
 
         // The next trigger moves it on again, with no tutorial this time.
-        string log = Logged(() =>
-        {
-            ogre.cHpGauge.Damage(ogre.cHpGauge.cMaxHP * 0.2f);
-            EngineHost.Frame();
-        });
+        ogre.cHpGauge.Damage(ogre.cHpGauge.cMaxHP * 0.2f);
+        EngineHost.Frame();
         Assert.Equal(GameCharacter.State.Travel, ogre.cState);
-        Assert.DoesNotContain("=> Boss", log);
+        Tutorial();
     }
 
     [Fact]
@@ -197,10 +189,13 @@ public class BattleTests
         GameGolem golem = druid.cSkill.cGolem;
         Assert.Same(druid, golem.cOwner);
         Assert.False(golem.cVisible);
+        Assert.Equal(0f, golem.GetComponent<CharacterMaterial>().GetAlpha());
 
         GameMonster ogre = Spawn<GameMonster>("Monster/Ogre", 0);
         Assert.True(EngineHost.RunUntil(() => golem.cVisible));
         float summoned = GameTimer.cTime;
+        Material body = golem.GetComponentInChildren<Renderer>().materials[0];
+        Assert.True(EngineHost.RunUntil(() => body.GetColor("_Color").a == 1f, 2f));
         Assert.Equal(0, golem.cLineIndex);
         Assert.Equal(80f, golem.cHpGauge.cMaxHP);
         Assert.NotNull(golem.GetComponentInChildren<Particle>());
@@ -232,7 +227,7 @@ public class BattleTests
         Assert.Equal('C', body());
         EngineHost.Run(0.3f);
         Assert.NotEqual('C', body());
-        Assert.Equal(EnumClass.EffectSound.transform, Singleton<SoundManager>.instance.LastSound);
+        Assert.Equal("Sound/transform", Singleton<SoundManager>.instance.transform.Find("Nomal").GetComponent<AudioSource>().clip.name);
         Assert.NotNull(chimera.GetComponentInChildren<Particle>());
         // A hero's stats, keeping the skill gauge's fill: 2 s of the chimera's own skill (5 s).
         Assert.Contains(MaxHP(chimera), new[] { 150f, 120f, 130f });

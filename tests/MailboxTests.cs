@@ -149,8 +149,7 @@ public class MailboxTests
                 .GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("Tab")).Select(i => i.sprite.name));
             Assert.False(Badge(popup, tab + 1));
             Assert.False(NoMail(popup));
-            Assert.Equal(EnumClass.EffectSound.ui_button, SoundManager.instance.LastSound);
-            Assert.Equal(EnumClass.SoundChannel.System, SoundManager.instance.LastChannel);
+            Assert.Equal("Sound/ui_button", SoundManager.instance.transform.Find("System").GetComponent<AudioSource>().clip.name);
         }
         Assert.False(GameManager.instance.IsNewHeartMail(1) || GameManager.instance.IsNewRewardMail(1));
         Assert.False(GameManager.instance.IsNewNoticeMail(GameManager.instance.CurrentNoticeCreationTime));

@@ -119,7 +119,12 @@ public class ServerTests
 
         Assert.Equal(new[] { 100, 60, 50, 40, 30, 20 }, AskStage(p, 1).scores.Select(s => s.Get<int>("scoreMax")));
 
+        // On an iPhone every player's query answers, with its score, none or a failure; each request starts empty.
         Application.platform = RuntimePlatform.IPhonePlayer;
+        Assert.Equal(new[] { 2000 }, AskStage(p, 2).scores.Select(s => s.Get<int>("scoreMax")));
+        ParseServer.Fail("find");
+        Assert.Empty(AskStage(p, 1).scores);
+        ParseServer.Fail("find", false);
         var players = AskStage(p, 1).scores.Select(s => s.Get<Server.Player>("player").ObjectId);
         Assert.Equal(new[] { friend, me }.OrderBy(id => id), players.OrderBy(id => id));
     }

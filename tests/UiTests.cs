@@ -137,13 +137,14 @@ public class UiTests
         World.Start();
         PopupManager popups = Singleton<PopupManager>.instance;
         SoundManager sound = Singleton<SoundManager>.instance;
+        AudioSource system = sound.transform.Find("System").GetComponent<AudioSource>();
         SettingItem item = Spawn<SettingItem>("Prefab/UI/SettingItem");
         Action<EnumSettingItemType> touch = type =>
         {
-            sound.PlaySound(EffectSound.transform, 1, SoundChannel.Nomal);
+            sound.PlaySound(EffectSound.transform, 0.5f, SoundChannel.System);
             item.SettingItemType = type;
             item.TouchButton();
-            Assert.Equal((EffectSound.ui_button, SoundChannel.System), (sound.LastSound, sound.LastChannel));
+            Assert.Equal(("Sound/ui_button", 1f, true), (system.clip.name, system.volume, system.isPlaying));
         };
 
         touch(EnumSettingItemType.inquiry);

@@ -124,9 +124,8 @@ namespace Server
 
             if( Application.platform == RuntimePlatform.IPhonePlayer )
             {
-                // Sends one query per player. Example: 3 friends give 4 queries, and each hit
-                // passes its first score with a count of 4. In this branch onStageInfo is
-                // broadcast only on failure, possibly once per failed query.
+                // Sends one query per player. Example: 3 friends give 4 queries, and each answer
+                // (its first score, none, or a failed query) is counted against 4.
                 for (int i = 0; i < players.Count; i++)
                 {
                     ParseObject entry = players[i];
@@ -136,16 +135,13 @@ namespace Server
                     {
                         if(! t.IsCompleted || t.IsFaulted || t.IsCanceled){
                             Debug.logger.Log("!complete");
-                            System.inst.broadcast(Event.onStageInfo, res);
+                            ServerManager.instance.SetScoreDataiOS(null, players.Count);
                             return;
                         }
 
                         if ( t != null ){
                             List<Score> lst = new List<Score>(t.Result);
-                            if (lst.Count > 0)
-                            {
-                                ServerManager.instance.SetScoreDataiOS(lst[0], players.Count);
-                            }
+                            ServerManager.instance.SetScoreDataiOS(lst.Count > 0 ? lst[0] : null, players.Count);
                         }
                     });
                 }
