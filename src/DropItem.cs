@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class DropItem : MonoBehaviour
 {
-    private const float GRAVITY = 40f;
+    private static readonly float GRAVITY = 40f;
 
     private Item item_;
     private int lineIndex_;

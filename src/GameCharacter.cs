@@ -12,7 +12,7 @@ public abstract class GameCharacter : MonoBehaviour
     // The animator's "State" parameter value of each state.
     protected static readonly int[] stateHash = { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
     // Seconds the Die animation plays before the character is removed.
-    private const float DIE_TIME = 1f;
+    private static readonly float DIE_TIME = 1f;
 
     [SerializeField]
     protected Animator animator;

@@ -22,6 +22,7 @@ public class GameManager : Singleton<GameManager>
     private Dictionary<string, EnumNewIcon> newIcons_ = new Dictionary<string, EnumNewIcon>();
     private int currentHeartMailCount_;
     private int currentRewardMailCount_;
+    private long currentNoticeCreationTime_;
 
     public EnumClass.EnumLanguage Language
     {
@@ -82,7 +83,7 @@ public class GameManager : Singleton<GameManager>
 
     public int CurrentHeartMailCount { get { return currentHeartMailCount_; } }
     public int CurrentRewardMailCount { get { return currentRewardMailCount_; } }
-    public long CurrentNoticeCreationTime { get; set; }
+    public long CurrentNoticeCreationTime { get { return currentNoticeCreationTime_; } set { currentNoticeCreationTime_ = value; } }
 
     public void SetHeartMailCount(int count)
     {

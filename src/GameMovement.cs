@@ -5,7 +5,7 @@ public class GameMovement
     public enum MoveType { GoLeft, GoRight, GoRightFast }
 
     // Travelling monsters run off the field at three times their speed.
-    private const float FAST_RATE = 3f;
+    private static readonly float FAST_RATE = 3f;
 
     public static Vector3 GetDirection(MoveType moveType)
     {

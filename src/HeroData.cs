@@ -4,8 +4,13 @@
 public class HeroData
 {
     public Hero.ClassType classType;
-    public int cLevelR { get; set; }
-    public string cSkill { get; set; }
-    public string cWeapon { get; set; }
-    public string cArmor { get; set; }
+    private int levelR_;
+    private string skill_;
+    private string weapon_;
+    private string armor_;
+
+    public int cLevelR { get { return levelR_; } set { levelR_ = value; } }
+    public string cSkill { get { return skill_; } set { skill_ = value; } }
+    public string cWeapon { get { return weapon_; } set { weapon_ = value; } }
+    public string cArmor { get { return armor_; } set { armor_ = value; } }
 }

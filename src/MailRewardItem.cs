@@ -9,6 +9,8 @@ public class MailRewardItem : MonoBehaviour
     [SerializeField]
     private Text gemCount_;
 
+    private Reward reward_;
+
     public string Message
     {
         set { message_.text = value; }
@@ -19,7 +21,11 @@ public class MailRewardItem : MonoBehaviour
         set { gemCount_.text = value; }
     }
 
-    public Reward Reward { get; set; }
+    public Reward Reward
+    {
+        get { return reward_; }
+        set { reward_ = value; }
+    }
 
     public void TouchClaimButton()
     {

@@ -15,13 +15,18 @@ public class NotificationManager : MonoBehaviour
         _HEART_1930
     }
 
-    public static NotificationManager Instance { get; private set; }
+    private static NotificationManager instance_;
+
+    public static NotificationManager Instance
+    {
+        get { return instance_; }
+    }
 
     public List<Reward> rewardList = new List<Reward>();
 
     private void Awake()
     {
-        Instance = this;
+        instance_ = this;
     }
 
     public void DeleteRepeatReward(Reward reward)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Parse;
 using Server;
@@ -153,7 +152,9 @@ public class ServerManager : Singleton<ServerManager>
             iosScores_.Add(score);
             if (iosScores_.Count == playerCount)
             {
-                Server.System.inst.broadcast(Server.Event.onStageInfo, new StageInfo { scores = new List<Score>(iosScores_) });
+                StageInfo info = new StageInfo();
+                info.scores = new List<Score>(iosScores_);
+                Server.System.inst.broadcast(Server.Event.onStageInfo, info);
                 iosScores_.Clear();
             }
         }
@@ -164,11 +165,11 @@ public class ServerManager : Singleton<ServerManager>
         User user = Server.System.inst.currentUser;
         Player me = user == null ? null : user.player;
         Find(ParseObject.GetQuery<Mail>().WhereEqualTo("to", me).WhereEqualTo("claimed", false).Include("sender"),
-            Server.Event.onMailGet, Server.Event.errorMailGet, list => new MailGet { mails = list });
+            Server.Event.onMailGet, Server.Event.errorMailGet, list => new MailGet(list));
         Find(ParseObject.GetQuery<Reward>().WhereEqualTo("to", me).WhereEqualTo("claimed", false),
-            Server.Event.onRewardGet, Server.Event.errorRewardGet, list => new RewardGet { rewards = list });
+            Server.Event.onRewardGet, Server.Event.errorRewardGet, list => new RewardGet(list));
         Find(ParseObject.GetQuery<Notice>().OrderByDescending("createdAt"),
-            Server.Event.onNoticeGet, Server.Event.errorNoticeGet, list => new NoticeGet { notices = list });
+            Server.Event.onNoticeGet, Server.Event.errorNoticeGet, list => new NoticeGet(list));
     }
 
     private void Find<T>(ParseQuery<T> query, Server.Event ok, Server.Event error, Func<List<T>, object> answer) where T : ParseObject
@@ -253,7 +254,12 @@ public class ServerManager : Singleton<ServerManager>
     // Both ad answers say whether one more ad may be watched today and what the server has counted.
     private void AdAnswer(Dictionary<string, object> answer)
     {
-        Server.System.inst.cashItems = ((List<object>)answer["cashItems"]).Select(item => new CashItem((IDictionary<string, object>)item)).ToList();
+        List<CashItem> cashItems = new List<CashItem>();
+        foreach (object item in (List<object>)answer["cashItems"])
+        {
+            cashItems.Add(new CashItem((IDictionary<string, object>)item));
+        }
+        Server.System.inst.cashItems = cashItems;
         watchableAds_ = (bool)answer["watchable"] ? EnumClass.AdsWatchable.can : EnumClass.AdsWatchable.cannot;
     }
 

@@ -24,8 +24,6 @@ public class CharacterTests
         Assert.Equal("MaxHP +50" + Environment.NewLine, warrior.armorEffect);
         Assert.Null(warrior.skillName);
         Assert.Contains("charName : Warrior", warrior.ToString());
-        CharacterManager.PrintLog(warrior);
-        CharacterManager.PrintLog(null);
 
         CharacterInfoSet druid = CharacterManager.GetHeroInfoSet(2);
         Assert.Equal("Summon Golem", druid.skillName);

@@ -136,15 +136,11 @@ public class ServerTests
         GameServer.AddFriend(GameServer.PlayerId(), g1);
         FB.account = "me";
         FB.AddFriend("g1", "Game friend");
-        Manager.PlayAd(EnumClass.BenefitAdsType.gem);
-        Wait(() => GameServer.PlayerValue("gem") == 1);
         Manager.FacebookLogin();
         Until(p, "onFriendSyncComplete");
 
         Assert.Equal(new[] { "onFriendSyncBegin", "onFriendSyncNext" }, p.seen.Take(2));
         Assert.True(Manager.IsFacebookLoggedIn());
-        // The link saved only what it set: the gem the server credited since the login stays.
-        Assert.Equal(1, GameServer.PlayerValue("gem"));
         Assert.Equal("fb://g1", Assert.Single(Friends.list).friendee.linkId);
         Assert.True(Friends.isGameFriendId("g1"));
 

@@ -14,16 +14,16 @@ namespace Server
 
         public string getTitle(string languageCode)
         {
-            return Text("title", languageCode);
+            return getText("title", languageCode);
         }
 
         public string getContents(string languageCode)
         {
-            return Text("contents", languageCode);
+            return getText("contents", languageCode);
         }
 
         // Texts are kept by language code; a language without its own text gives null.
-        string Text(string key, string languageCode)
+        string getText(string key, string languageCode)
         {
             IDictionary<string, object> texts;
             object text;

@@ -11,24 +11,24 @@ namespace Server
         public User currentUser;
         public List<CashItem> cashItems = new List<CashItem>();
 
-        Queue<KeyValuePair<Event, object>> events_ = new Queue<KeyValuePair<Event, object>>();
+        Queue<KeyValuePair<Event, object>> mEvents = new Queue<KeyValuePair<Event, object>>();
 
         // Called from Parse continuations on other threads, so the event waits here until ServerManager hands it
         // on, on the main thread.
         public void broadcast(Event e, object data = null)
         {
-            lock (events_)
+            lock (mEvents)
             {
-                events_.Enqueue(new KeyValuePair<Event, object>(e, data));
+                mEvents.Enqueue(new KeyValuePair<Event, object>(e, data));
             }
         }
 
         public bool poll(out Event e, out object data)
         {
-            lock (events_)
+            lock (mEvents)
             {
-                bool any = events_.Count > 0;
-                KeyValuePair<Event, object> next = any ? events_.Dequeue() : default(KeyValuePair<Event, object>);
+                bool any = mEvents.Count > 0;
+                KeyValuePair<Event, object> next = any ? mEvents.Dequeue() : default(KeyValuePair<Event, object>);
                 e = next.Key;
                 data = next.Value;
                 return any;

@@ -7,7 +7,12 @@ namespace Server
     {
         public Player player
         {
-            get { Player v; TryGetValue("player", out v); return v; }
+            get
+            {
+                Player v;
+                TryGetValue("player", out v);
+                return v;
+            }
         }
     }
 }

@@ -5,5 +5,10 @@ namespace Server.Response
     public class MailGet
     {
         public List<Mail> mails;
+
+        public MailGet(List<Mail> mails)
+        {
+            this.mails = mails;
+        }
     }
 }

@@ -5,5 +5,10 @@ namespace Server.Response
     public class NoticeGet
     {
         public List<Notice> notices;
+
+        public NoticeGet(List<Notice> notices)
+        {
+            this.notices = notices;
+        }
     }
 }

@@ -5,5 +5,10 @@ namespace Server.Response
     public class RewardGet
     {
         public List<Reward> rewards;
+
+        public RewardGet(List<Reward> rewards)
+        {
+            this.rewards = rewards;
+        }
     }
 }
