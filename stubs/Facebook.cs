@@ -37,9 +37,10 @@ namespace Facebook.Unity
 
         static FB() => EngineHost.onReset += () => { account = null; friends_.Clear(); invitableFriends_.Clear(); AccessToken.CurrentAccessToken = null; };
 
-        // Stand-in only: puts a friend, as the Graph API gives one, in the friend or the invitable friend list.
+        // Stand-in only: puts a friend in the friend or the invitable friend list, as the Graph API gives one but with
+        // only its "id", the one key the game reads (the name is not kept).
         public static void AddFriend(string id, string name, bool invitable = false) => (invitable ? invitableFriends_ : friends_)
-            .Add(new Dictionary<string, object> { { "id", id }, { "name", name }, { "picture", "https://graph.facebook.com/" + id + "/picture" } });
+            .Add(new Dictionary<string, object> { { "id", id } });
 
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 

@@ -40,11 +40,8 @@ namespace GooglePlayGames
 
         private class PlayGamesLocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 callback?.Invoke(true);
             }
         }
