@@ -245,18 +245,23 @@ public class ServerManager : Singleton<ServerManager>
         AchievementManger.Manager.CompleteRewarded((EnumClass.AchievementType)Enum.Parse(typeof(EnumClass.AchievementType), name), step - 1);
     }
 
+    // A check that says no more ads may be watched today fails.
     public void CheckAd()
     {
-        Call("checkAd", null, null, Server.Event.onCheckAd, Server.Event.errorCheckAd, AdAnswer);
+        Call("checkAd", null, null, Server.Event.onCheckAd, Server.Event.errorCheckAd, answer => AdAnswer(answer) == EnumClass.AdsWatchable.can);
     }
 
     public void PlayAd(EnumClass.BenefitAdsType benefitType)
     {
-        Call("playAd", "benefit", benefitType.ToString(), Server.Event.onPlayAd, Server.Event.errorPlayAd, AdAnswer);
+        Call("playAd", "benefit", benefitType.ToString(), Server.Event.onPlayAd, Server.Event.errorPlayAd, answer =>
+        {
+            AdAnswer(answer);
+            return true;
+        });
     }
 
     // Both ad answers say whether one more ad may be watched today and what the server has counted.
-    private void AdAnswer(Dictionary<string, object> answer)
+    private EnumClass.AdsWatchable AdAnswer(Dictionary<string, object> answer)
     {
         List<CashItem> cashItems = new List<CashItem>();
         foreach (object item in (List<object>)answer["cashItems"])
@@ -265,19 +270,17 @@ public class ServerManager : Singleton<ServerManager>
         }
         Server.System.inst.cashItems = cashItems;
         watchableAds_ = (bool)answer["watchable"] ? EnumClass.AdsWatchable.can : EnumClass.AdsWatchable.cannot;
+        return watchableAds_;
     }
 
-    // The event carries the call's value (an object id or an achievement name).
-    private void Call(string function, string key, object value, Server.Event ok, Server.Event error, Action<Dictionary<string, object>> answer = null)
+    // The event carries the call's value (an object id or an achievement name); an answer read may still fail the call.
+    private void Call(string function, string key, object value, Server.Event ok, Server.Event error, Func<Dictionary<string, object>, bool> answer = null)
     {
         var parameters = new Dictionary<string, object>();
         if (key != null) parameters[key] = value;
         ParseCloud.CallFunctionAsync<Dictionary<string, object>>(function, parameters).ContinueWith(t =>
         {
-            bool done = !t.IsFaulted && !t.IsCanceled && "ok".Equals(t.Result["ret"]);
-            if (done && answer != null) answer(t.Result);
-            // A check that says no more ads may be watched today fails.
-            if (ok == Server.Event.onCheckAd) done = done && watchableAds_ == EnumClass.AdsWatchable.can;
+            bool done = !t.IsFaulted && !t.IsCanceled && "ok".Equals(t.Result["ret"]) && (answer == null || answer(t.Result));
             Server.System.inst.broadcast(done ? ok : error, value);
         });
     }

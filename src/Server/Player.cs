@@ -7,34 +7,27 @@ namespace Server
     {
         public string linkId
         {
-            get
-            {
-                string v;
-                TryGetValue("linkId", out v);
-                return v;
-            }
+            get { return getString("linkId"); }
             set { this["linkId"] = value; }
         }
 
         public string facebookId
         {
-            get
-            {
-                string v;
-                TryGetValue("facebookId", out v);
-                return v;
-            }
+            get { return getString("facebookId"); }
             set { this["facebookId"] = value; }
         }
 
         public string picture
         {
-            get
-            {
-                string v;
-                TryGetValue("picture", out v);
-                return v;
-            }
+            get { return getString("picture"); }
+        }
+
+        // A key the row does not hold gives null.
+        string getString(string key)
+        {
+            string v;
+            TryGetValue(key, out v);
+            return v;
         }
     }
 }
