@@ -58,9 +58,9 @@ public class AchievementManger : Singleton<AchievementManger>
         if (PlayerPrefs.HasKey(KEY_ACHIEVEMENT))
         {
             var temp = PlayerPrefs.GetString(KEY_ACHIEVEMENT);
-            // A saved container is used as is; InitSaveData is not called here, so definitions
-            // added after the save have no record and indexing them throws KeyNotFoundException.
+            // Definitions added after the save get a fresh record; saved records are kept.
             this.AchievementSaveDataContainer = JsonManager.JsonDeserialize<Dictionary<string, AchievementSaveData>>(temp);
+            InitSaveData();
         }
         else
         {
@@ -378,10 +378,12 @@ public class AchievementManger : Singleton<AchievementManger>
             currentPopup_.ChangeContentItem(achievementType);
         }
 
-        // Any change from the server also marks the matching tutorial as played, so it is not
-        // shown again on this device.
+        // Any change from the server is saved and also marks the matching tutorial as played, so
+        // it is not shown again on this device.
         if (isDataSaved)
         {
+            SaveData();
+
             if (achievementType == EnumClass.AchievementType.tutorialSummon)
             {
                 if (!TutorialManager.IsTutorialPlayed(TutorialManager.TutorialKind.Summon))
@@ -527,8 +529,8 @@ public class AchievementManger : Singleton<AchievementManger>
                 var recordValue = recordData.totalCount_;
                 var completeCount = achievementData_.achievementDataList_[index].achievementInfomation_[step].completeCount_;
 
-                // Exact equality works because AddCount caps totalCount_ at the step target.
-                if (recordValue == completeCount)
+                // A count synced from the server for a later step can pass the current step's target.
+                if (completeCount <= recordValue)
                 {
                     return true;
                 }

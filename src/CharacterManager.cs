@@ -336,8 +336,9 @@ public static class CharacterManager
 				// Throws if an id sits within seven characters of the end of the text, and
 				// Convert.ToInt16 throws if the last two characters are not digits.
 				string foundString = cSkillEffect.Substring(effectIndex, 8);
+				// The search goes on from here: the token is replaced below, and a shorter value
+				// pulls the next one back over this spot.
 				int ofEffectList = Convert.ToInt16(foundString.Substring(6, 2));
-				effectIndex += 8;
 
 				// A token pointing past the end of the effect list stops this id's loop and stays
 				// unreplaced in the text.

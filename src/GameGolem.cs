@@ -196,10 +196,9 @@ public class GameGolem : GameCharacter
             dist = Mathf.Abs(tPos - animator.transform.position.x);
 
             float attackRange = model.cAttackRange;
-            // A targetRangeValue other than zero replaces the model's range with its square. For
-            // example, 3 gives a range of 9.
+            // A targetRangeValue other than zero replaces the model's range.
             if (effector.targetRangeValue != 0f)
-                attackRange = Mathf.Pow(effector.targetRangeValue, 2f);
+                attackRange = effector.targetRangeValue;
 
             if (dist < attackRange)
                 currState = State.Attack;

@@ -152,7 +152,7 @@ public class GameMonster : GameCharacter
 
             float attackRange = model.cAttackRange;
             if (effector.targetRangeValue != 0f)
-                attackRange = Mathf.Pow(effector.targetRangeValue, 2f);
+                attackRange = effector.targetRangeValue;
 
             if (dist < attackRange)
                 currState = State.Attack;

@@ -444,7 +444,8 @@ public class PopupMailbox : PopupNormal
 	{
 		mailList = respMail.mails;
 
-		if (mailList == null)
+		// The row list is null once OnDestroy has run.
+		if (mailList == null || mailHeartList_ == null)
 		{
 			return;
 		}
@@ -575,7 +576,7 @@ public class PopupMailbox : PopupNormal
 	{
 		rewardList = respReward.rewards;
 
-		if (rewardList == null)
+		if (rewardList == null || mailRewardList_ == null)
 		{
 			return;
 		}
@@ -657,9 +658,9 @@ public class PopupMailbox : PopupNormal
 	{
 		noticeList = respNotice.notices;
 
-		// This only returns after OnDestroy has set the row list to null, so a response arriving
-		// after the popup closes adds no rows.
-		if (mailNoticeList_ == null)
+		// A response with no list, or one arriving after OnDestroy has set the row list to null,
+		// adds no rows.
+		if (noticeList == null || mailNoticeList_ == null)
 		{
 			return;
 		}

@@ -67,6 +67,12 @@ public class AchievementTests
         Relaunch();
         Assert.Equal(10, Record(T.stageClear).totalCount_);
         Assert.Equal(1, Record(T.wizardAppear).totalCount_);
+        // A save from before a definition was added gets a fresh record for it.
+        Manager.AchievementSaveDataContainer.Remove(T.monsterKill.ToString());
+        Manager.SaveData();
+        Relaunch();
+        Manager.AddCountAndSaveData(T.monsterKill, 1);
+        Assert.Equal(1, Record(T.monsterKill).totalCount_);
         Manager.Clear();
         Relaunch();
         Assert.Equal(0, Record(T.stageClear).totalCount_);

@@ -30,6 +30,8 @@ public class CharacterTests
         Assert.Equal("Golem with 0.5x stats for 8 s.", druid.skillEffect);
         Assert.Equal("golem", druid.skillSprite.name);
         Assert.Equal("Ranged magic, Back", CharacterManager.GetHeroInfoSet(1).charType);
+        // Two tokens of one kind, the first replaced by a shorter value.
+        Assert.Equal("Deals 20+10 damage.", CharacterManager.GetHeroInfoSet(1).skillEffect);
 
         // The thief has no hero data: only its texts.
         CharacterInfoSet thief = CharacterManager.GetHeroInfoSet(4);

@@ -73,9 +73,12 @@ namespace Server
 
                         if (user.player != null)
                         {
-                            // The outcome of the player fetch is not checked, so onLoginComplete
-                            // is broadcast either way.
                             user.player.FetchAsync().ContinueWith(t3 => {
+                                if (t3.IsFaulted || t3.IsCanceled)
+                                {
+                                    System.inst.broadcast(Event.errorLogin);
+                                    return;
+                                }
                                 System.inst.broadcast(Event.onLoginComplete);
                             });
                         }

@@ -121,16 +121,19 @@ namespace Server.Data
                     List<FBFriend> friendsList = new List<FBFriend>(mFBFriends);
                     // This walks the published snapshot but removes from the map. A removal shows
                     // up in list only after the next update().
-                    for (int i = mFriends.Count - 1; 0 <= i; i--) {
-                        Friend friend = mFriends[i];
-                        FBFriend otherFriend = friendsList.Find(obj => obj.id.Equals(friend.friendee.facebookId));
-                        if (otherFriend == null) {
-                            // A game friend whose facebookId is missing from the returned Facebook
-                            // list is dropped.
-                            mFriendMap.Remove(friend.friendee.linkId);
-                            mIsDirty = true;
-                        }
+                    lock (mFriendMap)
+                    {
+                        for (int i = mFriends.Count - 1; 0 <= i; i--) {
+                            Friend friend = mFriends[i];
+                            FBFriend otherFriend = friendsList.Find(obj => obj.id.Equals(friend.friendee.facebookId));
+                            if (otherFriend == null) {
+                                // A game friend whose facebookId is missing from the returned Facebook
+                                // list is dropped.
+                                mFriendMap.Remove(friend.friendee.linkId);
+                                mIsDirty = true;
+                            }
                 
+                        }
                     }
                 }
             }
@@ -202,10 +205,14 @@ namespace Server.Data
                 if (user != null)
                 {
                     Friend friend = new Friend(me, user);
-                    // The friend is added and the chain continues after the save task finishes.
+                    // A saved friend is added, and the chain continues after the save task finishes
+                    // either way.
                     friend.SaveAsync().ContinueWith(t2 => 
                     {
-                        addFriend(friend);
+                        if (!t2.IsFaulted && !t2.IsCanceled)
+                        {
+                            addFriend(friend);
+                        }
                         syncFBFriendOne();
                     });
 
@@ -248,10 +255,16 @@ namespace Server.Data
         //cloudcodeにて、ログアウトで呼ばれる事がある。　エラー発生する初回起動時に呼ばれるので、データがなくてもエラーにならない見たいな設定にして置く必要がある。
         public void unsync()
         {
-            mFBFriends.Clear();
-            mFriends.Clear();
-            mFriendMap.Clear();
-            mIsDirty = false;
+            lock (mFBFriends)
+            {
+                lock (mFriendMap)
+                {
+                    mFBFriends.Clear();
+                    mFriends.Clear();
+                    mFriendMap.Clear();
+                    mIsDirty = false;
+                }
+            }
         }
     }
 }
