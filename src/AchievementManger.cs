@@ -57,9 +57,8 @@ public class AchievementManger : Singleton<AchievementManger>
 
         if (PlayerPrefs.HasKey(KEY_ACHIEVEMENT))
         {
-            var temp = PlayerPrefs.GetString(KEY_ACHIEVEMENT);
             // Definitions added after the save get a fresh record; saved records are kept.
-            this.AchievementSaveDataContainer = JsonManager.JsonDeserialize<Dictionary<string, AchievementSaveData>>(temp);
+            this.AchievementSaveDataContainer = JsonManager.JsonDeserialize<Dictionary<string, AchievementSaveData>>(PlayerPrefs.GetString(KEY_ACHIEVEMENT));
             InitSaveData();
         }
         else
@@ -74,8 +73,7 @@ public class AchievementManger : Singleton<AchievementManger>
         int count = 1;
         while (enumrator.MoveNext())
         {
-            AchievementSaveData temp2 = enumrator.Current.Value;
-            temp2.index_ = AchievementSaveDataContainer.Count - count++;
+            enumrator.Current.Value.index_ = AchievementSaveDataContainer.Count - count++;
         }
     }
 
@@ -128,8 +126,7 @@ public class AchievementManger : Singleton<AchievementManger>
     /// </summary>
     public void SaveData()
     {
-        string temp = JsonManager.JsonSerialize<Dictionary<string, AchievementSaveData>>(this.AchievementSaveDataContainer);
-        PlayerPrefs.SetString(KEY_ACHIEVEMENT, temp);
+        PlayerPrefs.SetString(KEY_ACHIEVEMENT, JsonManager.JsonSerialize<Dictionary<string, AchievementSaveData>>(this.AchievementSaveDataContainer));
     }
 
     /// <summary>
@@ -161,9 +158,9 @@ public class AchievementManger : Singleton<AchievementManger>
         AchievementSaveData myRecord = this.AchievementSaveDataContainer[data.achievementType_.ToString()];
         // Counting stops once every reward is taken or when the definition is marked
         // isCountReset_.
-        bool goodNews = !myRecord.IsTakeAllReward && !data.isCountReset_;
+        bool isCounting = !myRecord.IsTakeAllReward && !data.isCountReset_;
 
-        if (goodNews)
+        if (isCounting)
         {
             //적용할 획득목표 단계
             int step = myRecord.Step;
@@ -173,8 +170,8 @@ public class AchievementManger : Singleton<AchievementManger>
             //기준 수량 이하라면 증가처리
             if (myRecord.totalCount_ < targetCount)
             {
-                int testNum = myRecord.totalCount_ + count;
-                if (targetCount <= testNum)
+                int newCount = myRecord.totalCount_ + count;
+                if (targetCount <= newCount)
                 {
                     string achievementName = achievementType.ToString();
                     if (data.achievementGroup_ == EnumClass.AchievementGroup.challenge)
@@ -201,18 +198,18 @@ public class AchievementManger : Singleton<AchievementManger>
 
                 // Stored count never exceeds the step target: total 8, count 5, target 10 stores
                 // 10, not 13.
-                myRecord.totalCount_ = Mathf.Min(testNum, targetCount);
+                myRecord.totalCount_ = Mathf.Min(newCount, targetCount);
             }
         }
 
         if (isSave)
         {
-            int temp1 = 0;
-            bool temp2 = false;
+            int step;
+            bool isChallenge;
 
             // Stamps clearTime_ whenever the current step is claimable, not only on the call that
             // completed it.
-            if(IsRewardable(achievementType, out temp1, out temp2))
+            if(IsRewardable(achievementType, out step, out isChallenge))
             {
                 myRecord.clearTime_ = DateTime.Now.Ticks;
             }
@@ -316,7 +313,7 @@ public class AchievementManger : Singleton<AchievementManger>
         }
 
         step = myRecord.Step;
-        isChallenge = myRecord.achievementGroup_ == EnumClass.AchievementGroup.challenge ? true : false;
+        isChallenge = myRecord.achievementGroup_ == EnumClass.AchievementGroup.challenge;
         if (myRecord.rewarded_[step])
         {
             return false;
@@ -545,11 +542,7 @@ public class AchievementManger : Singleton<AchievementManger>
     #region 업적 서비스
     private bool IsLogin()
     {
-        bool isLogin = false;
-
-        isLogin = GooglePlayGameServiceManager.Manager.IsLogin;
-
-        return isLogin;
+        return GooglePlayGameServiceManager.Manager.IsLogin;
     }
 
     /// <summary>
