@@ -83,36 +83,36 @@ public class DataManager : Singleton<DataManager>
 
 		char[] sCharArray = s.ToCharArray();
 
-		int orderForNormal = 0;
+		int orderForArabic = 0;
 		// Keys from 1000 up mark ASCII runs and keys below mark other runs, so this holds while a
 		// string has fewer than 1000 non-ASCII runs.
-		int orderForArabic = 1000;
-		bool bForState = false;
+		int orderForNormal = 1000;
+		bool inNormalRun = false;
 
 		StringBuilder sb = new StringBuilder();
 		Dictionary<int, List<char>> flippedCharArrayList = new Dictionary<int, List<char>>();
-		flippedCharArrayList.Add(orderForNormal, new List<char>());
+		flippedCharArrayList.Add(orderForArabic, new List<char>());
 		for (int i = 0; i < sCharArray.Length; i++)
 		{
-			if (System.Convert.ToInt32(sCharArray[i]) > 32 && System.Convert.ToInt32(sCharArray[i]) < 127)
+			if (sCharArray[i] > 32 && sCharArray[i] < 127)
 			{
-				if (bForState == false)
+				if (inNormalRun == false)
 				{
-					bForState = !bForState;
-					orderForArabic++;
-					flippedCharArrayList.Add(orderForArabic, new List<char>());
-				}
-				flippedCharArrayList[orderForArabic].Add(sCharArray[i]);
-			}
-			else
-			{
-				if (bForState == true)
-				{
-					bForState = !bForState;
+					inNormalRun = !inNormalRun;
 					orderForNormal++;
 					flippedCharArrayList.Add(orderForNormal, new List<char>());
 				}
 				flippedCharArrayList[orderForNormal].Add(sCharArray[i]);
+			}
+			else
+			{
+				if (inNormalRun == true)
+				{
+					inNormalRun = !inNormalRun;
+					orderForArabic++;
+					flippedCharArrayList.Add(orderForArabic, new List<char>());
+				}
+				flippedCharArrayList[orderForArabic].Add(sCharArray[i]);
 			}
 		}
 
