@@ -15,7 +15,7 @@ public static class CharacterManager
 	static readonly string WEAPON_APPEARANCE_KEY = "weaponAppearance";
 	static readonly string ARMOR_APPEARANCE_KEY = "armorAppearance";
 	static readonly string SKILL_APPEARANCE_KEY = "skillAppearance";
-	public static readonly int HEAR_COUNT_MAX = 5;
+	public static readonly int HERO_COUNT_MAX = 5;
 	public static readonly int MONSTER_COUNT_MAX = 21;
 	public static readonly int WEAPON_COUNT_MAX = 10;
 	public static readonly int ARMOR_COUNT_MAX = 10;
@@ -176,7 +176,7 @@ public static class CharacterManager
 	/// </summary>
 	public static void InitCharacterAppearance()
 	{
-		for (int i = 0; i < CharacterManager.HEAR_COUNT_MAX; ++i)
+		for (int i = 0; i < CharacterManager.HERO_COUNT_MAX; ++i)
 		{
 			if (PlayerPrefs.HasKey(HERO_APPEARANCE_KEY + i))
 			{
@@ -448,7 +448,7 @@ public static class CharacterManager
 		List<StageHeroInfo> heroInfoList = sib.GetStageHeroInfoList();
 		// Expects at least five hero slots and six monster slots in the bundle lists, otherwise
 		// the index throws.
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; i < HERO_COUNT_MAX; ++i)
 		{
 			StageHeroInfo shi = heroInfoList[i];
 			if (shi.usable)
