@@ -201,28 +201,28 @@ public class PopupMailbox : PopupNormal
         {
             // Enum.Parse throws when ObjectId is not an E_NOTI name, so a heart reward must carry
             // one of those names.
-            NotificationManager.E_NOTI tempNoti = (NotificationManager.E_NOTI)Enum.Parse( typeof(NotificationManager.E_NOTI), reward.ObjectId );
+            NotificationManager.E_NOTI noti = (NotificationManager.E_NOTI)Enum.Parse( typeof(NotificationManager.E_NOTI), reward.ObjectId );
 
-            string tempKey = string.Empty;
+            string messageKey = string.Empty;
 
-            switch (tempNoti)
+            switch (noti)
             {
                 case NotificationManager.E_NOTI._HEART_0840:
-                    tempKey = "push_msg_008";
+                    messageKey = "push_msg_008";
                     break;
 
                 case NotificationManager.E_NOTI._HEART_1320:
-                    tempKey = "push_msg_009";
+                    messageKey = "push_msg_009";
                     break;
 
                 case NotificationManager.E_NOTI._HEART_1930:
-                    tempKey = "push_msg_010";
+                    messageKey = "push_msg_010";
                     break;
             }   
 
             // When the parsed value matches none of the cases, the key stays empty and that is
             // what gets passed to GetVaule.
-            item.Message = DataManager.instance.GetVaule( tempKey );
+            item.Message = DataManager.instance.GetVaule( messageKey );
         }
 
 		item.GemCount = reward.money.ToString();
@@ -239,14 +239,10 @@ public class PopupMailbox : PopupNormal
 		trans.localScale = Vector3.one;
 		trans.localPosition = Vector3.zero;
 
-        string temp;
-        EnumClass.EnumLanguageCode enumlanguage;
+        string languageCode = ((EnumClass.EnumLanguageCode)GameManager.instance.Language).ToString(); // 비교코드
 
-        enumlanguage = (EnumClass.EnumLanguageCode)GameManager.instance.Language;
-        temp = enumlanguage.ToString(); // 비교코드
-
-        string title = notice.getTitle(temp);
-        string message = notice.getContents(temp) + "\n";
+        string title = notice.getTitle(languageCode);
+        string message = notice.getContents(languageCode) + "\n";
 
         if (string.IsNullOrEmpty(title))
         {
@@ -591,22 +587,21 @@ public class PopupMailbox : PopupNormal
 		if(NotificationManager.Instance != null)
 		{
 			Debug.Log("notification reward : " + NotificationManager.Instance.rewardList.Count);
-			List<Reward> tempList = NotificationManager.Instance.rewardList;
-			for(int i = 0; i < tempList.Count; ++i)
+			List<Reward> notificationRewards = NotificationManager.Instance.rewardList;
+			for(int i = 0; i < notificationRewards.Count; ++i)
 			{
 				// Notification rewards are added as rows after the server rewards but are never
 				// added to `rewardList`, so the counts stored from `rewardList.Count` leave them
 				// out.
-				AddItemReward(tempList[i]);
+				AddItemReward(notificationRewards[i]);
 			}
-			isReward = tempList.Count > 0 ? true : false;
+			isReward = notificationRewards.Count > 0;
 		}
 
 		// If any notification reward is pending, the badge shows even when the stored reward count
 		// says there is nothing new.
-		rewardNewIcon_.enabled = (isReward == true)
-								? true
-								: GameManager.instance.IsNewRewardMail(GameManager.instance.CurrentRewardMailCount);
+		rewardNewIcon_.enabled = isReward
+								|| GameManager.instance.IsNewRewardMail(GameManager.instance.CurrentRewardMailCount);
 
 		if (rewardNewIcon_.enabled && rewardGameObject_.activeInHierarchy)
 		{
