@@ -14,15 +14,15 @@ public static class FontMaterialManager
     {
         // Each channel is rounded to four decimals, so colours that differ by less than that share
         // one cache entry.
-        string fac = color.r.ToString("0.0000") + color.g.ToString("0.0000") + color.b.ToString("0.0000") + color.a.ToString("0.0000");
-        string key = font.name + fac;
+        string colorCode = color.r.ToString("0.0000") + color.g.ToString("0.0000") + color.b.ToString("0.0000") + color.a.ToString("0.0000");
+        string key = font.name + colorCode;
         return colorMaterialList.ContainsKey(key);
     }
 
     public static Material GetColorMaterial(TMP_FontAsset font, Color color)
     {
-        string fac = color.r.ToString("0.0000") + color.g.ToString("0.0000") + color.b.ToString("0.0000") + color.a.ToString("0.0000");
-        string key = font.name + fac;
+        string colorCode = color.r.ToString("0.0000") + color.g.ToString("0.0000") + color.b.ToString("0.0000") + color.a.ToString("0.0000");
+        string key = font.name + colorCode;
         Material colorMaterial = null;
 
         if (ExistMaterial(font, color))

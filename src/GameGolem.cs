@@ -192,8 +192,7 @@ public class GameGolem : GameCharacter
         else
         {
             float tPos = target.AttackPosition;
-            float dist;
-            dist = Mathf.Abs(tPos - animator.transform.position.x);
+            float dist = Mathf.Abs(tPos - animator.transform.position.x);
 
             float attackRange = model.cAttackRange;
             // A targetRangeValue other than zero replaces the model's range.

@@ -100,8 +100,7 @@ public class GameHero : GameCharacter
         // below 90% of it. For example, with 10, waiting begins at 10 and ends under 9.
         if (2 <= PlayManager.SP.GetLiveHeroCount())
         {
-            float heroStartPos;
-            heroStartPos = PlayManager.SP.GetHeroStartPosition(lineIndex).x;
+            float heroStartPos = PlayManager.SP.GetHeroStartPosition(lineIndex).x;
             float distFromStart = transform.position.x - heroStartPos;
             if (isWaiting)
             {
@@ -146,8 +145,7 @@ public class GameHero : GameCharacter
         else
         {
             float tPos = target.AttackPosition;
-            float dist;
-            dist = Mathf.Abs(tPos - transform.position.x);
+            float dist = Mathf.Abs(tPos - transform.position.x);
             // A target whose front edge is already behind the hero counts as in range.
             if (target.AttackPosition < transform.position.x)
                 dist = 0f;
@@ -227,8 +225,7 @@ public class GameHero : GameCharacter
             weapon = (Weapon)item;
             if (weapon.prefab != null)
             {
-                GameObject equipObject = null;
-                equipObject = Instantiate(weapon.prefab) as GameObject;
+                GameObject equipObject = Instantiate(weapon.prefab);
                 weaponSlot.SetWeapon(equipObject);
             }
 
@@ -243,8 +240,7 @@ public class GameHero : GameCharacter
             armor = (Armor)item;
             if (armor.prefab != null)
             {
-                GameObject armorObject = null;
-                armorObject = Instantiate(armor.prefab) as GameObject;
+                GameObject armorObject = Instantiate(armor.prefab);
                 SetArmor(armorObject);
             }
 

@@ -144,8 +144,7 @@ public class GameMonster : GameCharacter
         else
         {
             float tPos = target.AttackPosition;
-            float dist;
-            dist = Mathf.Abs(tPos - transform.position.x);
+            float dist = Mathf.Abs(tPos - transform.position.x);
             // A target whose front edge is ahead of this monster counts as in range.
             if (transform.position.x < target.AttackPosition)
                 dist = 0f;
